@@ -1,0 +1,50 @@
+using UnityEngine;
+using SimpleJSON;
+
+public class DollAnima : MonoBehaviour
+{
+    private Doll doll;
+
+    private void Awake()
+    {
+        doll = GetComponent<Doll>();
+    }
+
+    // Use this for initialization
+    private void Start()
+    {
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+    }
+
+    /// <summary>
+    /// Sets the chest's local position from "Position". Then it sets each part's local Euler angles
+    /// from the entry keyed by its partName.
+    /// </summary>
+    public void PlayAnimation(int anim, int pose)
+    {
+        JSONNode jn = GameData.Instance.GetPoseData(anim, pose);
+        doll.ListPart[0].transform.localPosition = stringtoVector3(jn["Position"].Value.ToString());
+
+        for (int i = 0; i < doll.ListPart.Length; i++)
+        {
+            Vector3 d = stringtoVector3(jn[doll.ListPart[i].partName].Value);
+            doll.ListPart[i].transform.localEulerAngles = d;
+        }
+    }
+
+    /// <summary>
+    /// Expects at least three colon-separated floats. float.Parse throws on anything else.
+    /// </summary>
+    private Vector3 stringtoVector3(string data)
+    {
+        float x = float.Parse(data.Split(':')[0]);
+        float y = float.Parse(data.Split(':')[1]);
+        float z = float.Parse(data.Split(':')[2]);
+
+        return new Vector3(x, y, z);
+    }
+}

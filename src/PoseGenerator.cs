@@ -1,0 +1,40 @@
+using UnityEngine;
+using SimpleJSON;
+
+/// <summary>
+/// Releasing Space logs the doll's pose as JSON. It uses the same keys and "x:y:z" format as
+/// Doll.GenerateDollPoseData, which DollAnima reads back.
+/// </summary>
+public class PoseGenerator : MonoBehaviour
+{
+    public Doll Doll;
+
+    // Update is called once per frame
+    private void Update()
+    {
+        if (Input.GetKeyUp(KeyCode.Space))
+        {
+            ShowDollPoseData();
+        }
+    }
+
+    private void ShowDollPoseData()
+    {
+        JSONClass dollData = new JSONClass();
+
+        string pushdata = Doll.PushEnd.transform.localPosition.x.ToString() + ":" + Doll.PushEnd.transform.localPosition.y + ":" + Doll.PushEnd.transform.localPosition.z;
+        dollData.Add("Arrow", pushdata);
+
+        string positionData = Doll.ListPart[0].transform.localPosition.x + ":" + Doll.ListPart[0].transform.localPosition.y + ":" +
+          Doll.ListPart[0].transform.localPosition.z;
+
+        dollData.Add("Position", positionData);
+
+        foreach (DollPart p in Doll.ListPart)
+        {
+            dollData.Add(p.partName, p.ToString());
+        }
+
+        Debug.Log(dollData.ToString());
+    }
+}
