@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Gives the first doll part it touches one sideways impulse, then ignores hits until the object is
@@ -31,10 +30,10 @@ public class Boxing : MonoBehaviour {
         DollPart p = f.gameObject.GetComponent<DollPart>();
         if(p != null && allowHit)
         {
-            Vector3 hitpoint = (f.contacts[0].point - p.limbCollider.rb.position).normalized;
+            Vector3 hitpoint = (f.contacts[0].point - p.CBD.position).normalized;
 
             allowHit = false;
-            p.rb.AddForce(transform.right * -1 * hitPower, ForceMode.Impulse);
+            p.CBD.AddForce(transform.right * -1 * hitPower, ForceMode.Impulse);
 
             tweener.PlayForward();
 

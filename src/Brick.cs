@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 public class Brick : MonoBehaviour {
 
@@ -37,7 +36,7 @@ public class Brick : MonoBehaviour {
             GameplayController.instance.AddScore((int)(collision.relativeVelocity.magnitude + rigid_body.mass / 2), SCORETYPE.DAMAGE, transform);
         }
 
-		if(GameConfig.instance.isSoundEnable)
+		if(GameConfig.Instance.Sound)
 		{
 			// The sound uses the same threshold, but it plays on every fast impact, not only the
 			// first.

@@ -127,32 +127,32 @@ public class BundleUI : MonoBehaviour {
         unityEvents.AddListener(callinitpurchase);
         // The snapped final price is passed to the store handler, and the callback grants the
         // items.
-        PurchaseInappHandler.INSTANCE.PurchasePackSpecial(unityEvents,ssfinalPrice);
+        PurchaseInappHandler.instance.PurchasePackSpecial(unityEvents,ssfinalPrice);
     }
     public void callinitpurchase()
     {
         if (mymap > 0)
         {
-            List<string> tempMap = GameData.instance.listMapPurchased;
+            List<string> tempMap = GameData.instance.mapPrefData;
             // Maps are stored as "id:0" strings, while costumes and vehicles are stored as ids.
             string newMap = mymap + ":0";
             tempMap.Add(newMap);
             // Each list is assigned back, so the property setter runs after the add.
-            GameData.instance.listMapPurchased = tempMap;
+            GameData.instance.mapPrefData = tempMap;
         }
         if (mycostume > 0)
         {
-            List<int> tempCos = GameData.instance.listCostumePurchased;
+            List<int> tempCos = GameData.instance.dollPrefData;
             tempCos.Add(mycostume);
-            GameData.instance.listCostumePurchased = tempCos;
+            GameData.instance.dollPrefData = tempCos;
         }
         if (myvehicle > 0)
         {
-            List<int> tempVehi = GameData.instance.listVehiclePurchased;
+            List<int> tempVehi = GameData.instance.vehiclePrefData;
             tempVehi.Add(myvehicle);
-            GameData.instance.listVehiclePurchased   = tempVehi;
+            GameData.instance.vehiclePrefData   = tempVehi;
         }
-        GameData.inappCode = "0:0:0:1";
+        GameData.bundleItems = "0:0:0:1";
         Buttonsale.SetActive(false);
         Hide();
         

@@ -65,7 +65,7 @@ public class DailyGoalItem : MonoBehaviour {
         {
             groupreward.SetActive(true);
             lbReward.text = amount + "";
-            lbAmount.text = data.target + "/" + amount;
+            lbAmount.text = data.target + "/" + data.GetCurrentStage();
             lbDesc.text = data.goal;
         }
         else

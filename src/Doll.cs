@@ -265,7 +265,7 @@ public class Doll : MonoBehaviour
             // seconds carry over to the next flight.
             if (HoldAirTimer >= 1)
             {
-                GameData.Instance.AddDailyGoal(DAILYGOAL.HOLDAIR, 1); ;
+                GameData.instance.AddDailyGoal(DAILYGOAL.HOLDAIR, 1); ;
                 HoldAirTimer = 0;
             }
         }
@@ -286,7 +286,7 @@ public class Doll : MonoBehaviour
             _FlipTotal++;
 
             GameplayController.Instance.AddGoal(1f, GOALTYPE.FLIP);
-            GameData.Instance.AddDailyGoal(DAILYGOAL.MAKEFLIP, 1);
+            GameData.instance.AddDailyGoal(DAILYGOAL.MAKEFLIP, 1);
         }
 
         // Each fixed step adds chest speed / 250 to the meter counter. For example, 25 adds 0.1.
@@ -469,13 +469,13 @@ public class Doll : MonoBehaviour
     /// </summary>
     public void NextPose()
     {
-        GameConfig.Instance.savedAnimaID++;
+        GameConfig.Instance.LastSelectPose++;
         LoadPose();
     }
 
     public void LoadPose()
     {
-        AnimaC.PlayAnimation(GameConfig.Instance.savedAnimaCatalog, GameConfig.Instance.savedAnimaID);
+        AnimaC.PlayAnimation(GameConfig.Instance.LastSelectVehicle, GameConfig.Instance.LastSelectPose);
     }
 
     public void Eject()
@@ -522,7 +522,7 @@ public class Doll : MonoBehaviour
     /// </summary>
     public void Scream(float _Factor = 1)
     {
-        if (!GameConfig.Instance.IsSoundEffectActive)
+        if (!GameConfig.Instance.Sound)
         { return; }
 
         if (ScreamSound.isPlaying)
@@ -532,7 +532,7 @@ public class Doll : MonoBehaviour
         { return; }
 
         ScreamSound.PlayOneShot(ScreamClip,
-         GameData.Instance.VOLUME_3D_MULTIPLIER);
+         GameData.instance.VOLUME_3D_MULTIPLIER);
     }
 
     public void StopScream()
@@ -542,7 +542,7 @@ public class Doll : MonoBehaviour
 
     public void Ouch(float _Factor = 1)
     {
-        if (!GameConfig.Instance.IsSoundEffectActive)
+        if (!GameConfig.Instance.Sound)
         { return; }
 
         // Ouch is suppressed while a scream plays on the shared source.
@@ -552,7 +552,7 @@ public class Doll : MonoBehaviour
         if (ListTearedPart.Contains("Head"))
         { return; }
 
-        OuchSound.Play(GameData.Instance.VOLUME_3D_MULTIPLIER);
+        OuchSound.Play(GameData.instance.VOLUME_3D_MULTIPLIER);
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ public class DollAnima : MonoBehaviour
     /// </summary>
     public void PlayAnimation(int anim, int pose)
     {
-        JSONNode jn = GameData.Instance.GetPoseData(anim, pose);
+        JSONNode jn = GameData.instance.GetPoseData(anim, pose);
         doll.ListPart[0].transform.localPosition = stringtoVector3(jn["Position"].Value.ToString());
 
         for (int i = 0; i < doll.ListPart.Length; i++)

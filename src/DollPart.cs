@@ -193,7 +193,7 @@ public class DollPart : GroundDetector
         CancelInvoke("HideBone");
         Invoke("HideBone", 0.8f);
 
-        if ((partName.Contains("Spine") || partName.Equals("Head")) && GameConfig.Instance.useSlowTime)
+        if ((partName.Contains("Spine") || partName.Equals("Head")) && GameConfig.Instance.Slow)
         {
             GameplayController.Instance.SlowTime();
         }
@@ -247,7 +247,7 @@ public class DollPart : GroundDetector
     {
         // Volume scales with the ratio to MinDamageToBreak. For example, 60 with multiplier 1 and
         // break 50 gives 1.2. Below 0.1 the hit is silent.
-        float audiofac = amount * GameData.Instance.VOLUME_3D_MULTIPLIER / GDoll.MinDamageToBreak;
+        float audiofac = amount * GameData.instance.VOLUME_3D_MULTIPLIER / GDoll.MinDamageToBreak;
 
         if (audiofac > 0.1f)
         { audio.Play(audiofac); }
@@ -256,7 +256,7 @@ public class DollPart : GroundDetector
 
         if ((gameObject.name.Equals("Head") || gameObject.name.Equals("Spine2")))
         {
-            GDoll.OuchSound.Play(GameData.Instance.VOLUME_3D_MULTIPLIER);
+            GDoll.OuchSound.Play(GameData.instance.VOLUME_3D_MULTIPLIER);
             GDoll.StopScream();
         }
 
@@ -271,7 +271,7 @@ public class DollPart : GroundDetector
 
                 GameplayController.Instance.AddScore(amount, SCORETYPE.BREAK, transform);
                 GameplayController.Instance.AddGoal(1, GOALTYPE.BONE);
-                GameData.Instance.AddDailyGoal(DAILYGOAL.BREAKBONE, 1);
+                GameData.instance.AddDailyGoal(DAILYGOAL.BREAKBONE, 1);
             }
 
             GameplayController.Instance.AddScore(amount, SCORETYPE.DAMAGE, transform);

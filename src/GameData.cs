@@ -572,7 +572,7 @@ public class GameData : MonoBehaviour
 			id = 0;
 		}
 
-		GameConfig.instance.coordIndex = id;
+		GameConfig.Instance.LastSelectPose = id;
 		return thisV [id];
 	}
 

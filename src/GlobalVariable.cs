@@ -12,6 +12,10 @@ public class GlobalVariable
 
 	public static string ADMOB_REWARD = "YOUR_ADMOB_REWARD_UNIT_ID";
 
+	public static string AdmobInterstitialMediationId = string.Empty;
+
+	public static bool UseMediation;
+
 	/// <summary>
 	/// Delay between interstitial ads.
 	/// </summary>

@@ -170,15 +170,15 @@ public class PELSAREXGlobal : MonoBehaviour
 			{
 				this.ads.Add(new jdiad(jsonnode["jdiad"][i]["linkimage"].Value, jsonnode["jdiad"][i]["linkdownload"].Value, jsonnode["jdiad"][i]["namegame"].Value, jsonnode["jdiad"][i]["promotext"].Value));
 			}
-			GlobalVariable.AdmobBannerId = jsonnode["admob"]["banner"].Value;
-			GlobalVariable.AdmobInterstitialId = jsonnode["admob"]["interads"].Value;
+			GlobalVariable.ADMOB_BANNER = jsonnode["admob"]["banner"].Value;
+			GlobalVariable.ADMOB_INTERSTIAL = jsonnode["admob"]["interads"].Value;
 			GlobalVariable.AdmobInterstitialMediationId = jsonnode["admob"]["intermediation"].Value;
-			GlobalVariable.AdmobRewardedMediationId = jsonnode["admob"]["rewardedmediation"].Value;
+			GlobalVariable.ADMOB_REWARD = jsonnode["admob"]["rewardedmediation"].Value;
 			GlobalVariable.UseMediation = jsonnode["admob"]["mediation"].Value.Equals("true");
-			GlobalVariable.UnityRewardedVideoId = jsonnode["unityads"]["rewardvideo"].Value;
+			GlobalVariable.UNITYADS_REWARDVIDEO = jsonnode["unityads"]["rewardvideo"].Value;
 			// long.Parse throws if "timer" is missing, because SimpleJSON returns an empty Value
 			// for absent keys.
-			GlobalVariable.AdTimer = long.Parse(jsonnode["timer"].Value);
+			GlobalVariable.INTERSTIAL_TIMEDELAY = long.Parse(jsonnode["timer"].Value);
 			if (this.ads.Count > 0)
 			{
 				this.currentAdIndex = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 public class RandomAudio : TimeScaleDependedAudio {
 
@@ -8,7 +7,7 @@ public class RandomAudio : TimeScaleDependedAudio {
     public void Play(float vol = 1f)
     {
 
-        if (!GameConfig.instance.isSoundEnable)
+        if (!GameConfig.Instance.Sound)
         {
 
             return;

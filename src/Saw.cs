@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Spinning blade that pushes and twists anything touching it, and damages doll parts.
@@ -129,7 +128,7 @@ public class Saw : Prop {
 
 		// Damage is the limb minimum plus impact speed. With previousSawY at 1, MinDamage 10 and
 		// speed 20 give 30.
-		p.Damage ((int)(p.limbCollider.MinDamage + other.relativeVelocity.magnitude*previousSawY), true);
+		p.Damage ((int)(p.GDoll.MinDamage + other.relativeVelocity.magnitude*previousSawY), true);
 		// Goal counters rise on every call, including each stay frame.
 		GameplayController.instance.AddGoal (1, GOALTYPE.SAW);
 

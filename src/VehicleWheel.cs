@@ -1,0 +1,6 @@
+/// <summary>
+/// A wheel: DollPartHolder never grips it.
+/// </summary>
+public class VehicleWheel : VehiclePart
+{
+}

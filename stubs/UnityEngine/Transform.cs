@@ -1,0 +1,108 @@
+// Plain stand-in for Unity's engine API (the engine can't be had here); not a rebuild of it.
+using System.Collections.Generic;
+
+namespace UnityEngine;
+
+public class Transform : Component
+{
+	internal Transform p;
+	internal readonly List<Transform> kids = new();
+	Vector3 lp, ls = Vector3.one;
+	Quaternion lr = Quaternion.identity;
+
+	public Transform parent { get => p; set => SetParent(value, true); }
+
+	public void SetParent(Transform parent, bool worldPositionStays = true)
+	{
+		if (ReferenceEquals(parent, p)) return;
+		for (Transform t = parent; t != null; t = t.p) if (ReferenceEquals(t, this)) return;
+		Vector3 wp = position, ws = lossyScale;
+		Quaternion wr = rotation;
+		bool was = go.activeInHierarchy;
+		p?.kids.Remove(this);
+		p = null;
+		if (parent != null) Attach(parent);
+		if (worldPositionStays)
+		{
+			position = wp;
+			rotation = wr;
+			localScale = parent == null ? ws : Div(ws, parent.lossyScale);
+		}
+		if (was != go.activeInHierarchy) go.Walk(!was);
+	}
+
+	internal void Attach(Transform parent) { p = parent; parent.kids.Add(this); }
+	internal void CopyLocal(Transform s) { lp = s.lp; lr = s.lr; ls = s.ls; }
+
+	public int childCount => kids.Count;
+	public Transform GetChild(int index) => kids[index];
+	public int GetSiblingIndex() => p == null ? 0 : p.kids.IndexOf(this);
+	public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+	public void SetSiblingIndex(int index)
+	{
+		if (p == null) return;
+		p.kids.Remove(this);
+		p.kids.Insert(Mathf.Clamp(index, 0, p.kids.Count), this);
+	}
+
+	public Transform Find(string n)
+	{
+		Transform t = this;
+		foreach (string part in n.Split('/'))
+			if ((t = t.kids.Find(k => k.name == part)) == null) return null;
+		return t;
+	}
+
+	public Vector3 localPosition { get => lp; set => lp = value; }
+	public Quaternion localRotation { get => lr; set => lr = value; }
+	public Vector3 localScale { get => ls; set => ls = value; }
+	public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
+
+	public Vector3 position
+	{
+		get => p == null ? lp : p.TransformPoint(lp);
+		set => lp = p == null ? value : p.InverseTransformPoint(value);
+	}
+
+	public Quaternion rotation
+	{
+		get => p == null ? lr : p.rotation * lr;
+		set => lr = p == null ? value : Quaternion.Inverse(p.rotation) * value;
+	}
+
+	public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+	public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+	public Vector3 up => rotation * Vector3.up;
+	public Vector3 right => rotation * Vector3.right;
+	public Vector3 forward => rotation * Vector3.forward;
+
+	public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+	{
+		if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(eulers);
+		else rotation = Quaternion.Euler(eulers) * rotation;
+	}
+
+	public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) =>
+		Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+
+	public Vector3 TransformPoint(Vector3 v)
+	{
+		Vector3 q = lp + lr * Vector3.Scale(ls, v);
+		return p == null ? q : p.TransformPoint(q);
+	}
+
+	public Vector3 InverseTransformPoint(Vector3 v)
+	{
+		Vector3 q = p == null ? v : p.InverseTransformPoint(v);
+		return Div(Quaternion.Inverse(lr) * (q - lp), ls);
+	}
+
+	public Vector3 TransformDirection(Vector3 d) => rotation * d;
+	public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+	public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+	public void LookAt(Vector3 worldPosition, Vector3 worldUp) => rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
+
+	static Vector3 Div(Vector3 a, Vector3 b) =>
+		new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+}
