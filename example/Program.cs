@@ -5,21 +5,21 @@ using UnityEngine;
 /// <summary>
 /// Starts the game as its scene would and plays one launch: holds the power bar for the seconds
 /// given on the command line (default 0.4), releases, lets the doll fly and delivers the ground
-/// contact. Run twice in one process with a second argument "twice".
+/// contact. Each further hold time resets the run and plays again in the same process.
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		float hold = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 0.4f;
 		Scene scene = Scene.Build();
 		scene.Controller.OnGameplayStateChange += state => Console.WriteLine("State: " + state);
 		Host.Run(0.1f);
-		PlayLaunch(scene, hold);
-		if (args.Length > 1 && args[1] == "twice")
+		PlayLaunch(scene, args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 0.4f);
+		for (int i = 1; i < args.Length; i++)
 		{
 			scene.Controller.ResetSimulate();
-			PlayLaunch(scene, hold);
+			Host.Run(0.1f);
+			PlayLaunch(scene, float.Parse(args[i], CultureInfo.InvariantCulture));
 		}
 		return 0;
 	}
