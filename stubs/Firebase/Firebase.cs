@@ -19,7 +19,7 @@ namespace Firebase.RemoteConfig
         public LastFetchStatus LastFetchStatus { get; internal set; }
         public FetchFailureReason LastFetchFailureReason { get; internal set; }
         /// <summary>Never throttled here, so it stays DateTime.MinValue.</summary>
-        public DateTime ThrottledEndTime { get; internal set; }
+        public DateTime ThrottledEndTime { get; }
     }
 
     public class ConfigValue
@@ -143,11 +143,6 @@ namespace Firebase.Analytics
         public static void LogEvent(string name)
         {
             UnityEngine.Debug.Log("FirebaseAnalytics.LogEvent " + name);
-        }
-
-        public static void LogEvent(string name, string parameterName, string parameterValue)
-        {
-            UnityEngine.Debug.Log("FirebaseAnalytics.LogEvent " + name + " " + parameterName + "=" + parameterValue);
         }
     }
 }

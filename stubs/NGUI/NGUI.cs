@@ -2,29 +2,17 @@
 // (tweens, widgets, grid, camera pointer), built on the UnityEngine stand-in. Nothing is drawn.
 using UnityEngine;
 
-/// <summary>Runs while enabled: each Update moves tweenFactor by Time.deltaTime / duration and applies it.</summary>
+/// <summary>Runs while enabled: each Update moves its factor (0..1) by Time.deltaTime / duration and applies it.</summary>
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public Style style = Style.Once;
     public float duration = 1f;
 
     private float factor;
-    private float direction = 1f;
 
-    /// <summary>0..1 along the tween; setting it applies the value at once.</summary>
-    public float tweenFactor
-    {
-        get { return factor; }
-        set { factor = Mathf.Clamp01(value); Apply(factor); }
-    }
-
-    /// <summary>Starts again from the start, playing forward.</summary>
+    /// <summary>Starts again from the start, playing forward once.</summary>
     public void PlayForward()
     {
         factor = 0f;
-        direction = 1f;
         Apply(0f);
         enabled = true;
     }
@@ -32,21 +20,8 @@ public abstract class UITweener : MonoBehaviour
     private void Update()
     {
         float step = duration > 0f ? Time.deltaTime / duration : 1f;
-        factor += direction * step;
-        if (style == Style.Once)
-        {
-            if (factor >= 1f) { factor = 1f; Apply(1f); enabled = false; return; }
-        }
-        else if (style == Style.Loop)
-        {
-            if (factor >= 1f) factor -= (float)System.Math.Floor(factor);
-        }
-        else
-        {
-            if (factor > 1f) { factor = 2f - factor; direction = -1f; }
-            else if (factor < 0f) { factor = -factor; direction = 1f; }
-            factor = Mathf.Clamp01(factor);
-        }
+        factor += step;
+        if (factor >= 1f) { factor = 1f; Apply(1f); enabled = false; return; }
         Apply(factor);
     }
 
@@ -108,7 +83,6 @@ public class UIButton : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
 
     public void Reposition()
     {

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 
 namespace OnePF
 {
-    public enum OptionsVerifyMode { VERIFY_EVERYTHING, VERIFY_ONLY_KNOWN, SKIP }
-    public enum SearchStrategy { INSTALLER_THEN_BEST_FIT, BEST_FIT, BEST_FIT_THEN_INSTALLER }
+    public enum OptionsVerifyMode { VERIFY_EVERYTHING }
+    public enum SearchStrategy { INSTALLER_THEN_BEST_FIT }
 
     public class Options
     {
@@ -36,11 +36,6 @@ namespace OnePF
 
     public class Inventory
     {
-        private readonly List<Purchase> purchases;
-        public Inventory(IEnumerable<Purchase> owned) { purchases = new List<Purchase>(owned ?? new Purchase[0]); }
-        public List<Purchase> GetAllPurchases() { return new List<Purchase>(purchases); }
-        public bool HasPurchase(string sku) { return purchases.Exists(p => p.Sku == sku); }
-        public override string ToString() { return "{purchases: [" + string.Join(", ", purchases) + "]}"; }
     }
 
     public static class OpenIAB_Android
@@ -64,12 +59,9 @@ namespace OnePF
 #pragma warning restore CS0067
 
         internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
-        internal static void BillingNotSupported(string e) { billingNotSupportedEvent?.Invoke(e); }
-        internal static void InventorySucceeded(Inventory i) { queryInventorySucceededEvent?.Invoke(i); }
         internal static void PurchaseSucceeded(Purchase p) { purchaseSucceededEvent?.Invoke(p); }
         internal static void PurchaseFailed(int code, string message) { purchaseFailedEvent?.Invoke(code, message); }
         internal static void ConsumeSucceeded(Purchase p) { consumePurchaseSucceededEvent?.Invoke(p); }
-        internal static void ConsumeFailed(string e) { consumePurchaseFailedEvent?.Invoke(e); }
     }
 
     public static class OpenIAB
@@ -80,12 +72,8 @@ namespace OnePF
         private static readonly object gate = new object();
         // sku -> (store name -> store sku)
         private static readonly Dictionary<string, Dictionary<string, string>> skus = new Dictionary<string, Dictionary<string, string>>();
-        private static readonly List<Purchase> owned = new List<Purchase>();
         private static bool testPays;
         private static int orderCount;
-
-        /// <summary>The options init was given, held as they were (the store key is not checked).</summary>
-        public static Options options { get; private set; }
 
         /// <summary>Stand-in only: true makes purchases of mapped skus succeed (default false: unpaid).</summary>
         public static void SetTestPays(bool pays) { lock (gate) testPays = pays; }
@@ -100,15 +88,11 @@ namespace OnePF
             }
         }
 
+        /// <summary>Answers at once with billingSupportedEvent; the options are not checked.</summary>
         public static void init(Options initOptions)
         {
-            if (initOptions == null) { OpenIABEventManager.BillingNotSupported("No options given."); return; }
-            options = initOptions;
             OpenIABEventManager.BillingSupported();
-            if (initOptions.checkInventory) OpenIABEventManager.InventorySucceeded(Owned());
         }
-
-        private static Inventory Owned() { lock (gate) return new Inventory(owned); }
 
         /// <summary>Answers at once: purchaseFailedEvent, or purchaseSucceededEvent when paying and mapped.</summary>
         public static void purchaseProduct(string sku, string developerPayload = "")
@@ -125,7 +109,6 @@ namespace OnePF
                     string store = null;
                     foreach (string s in stores.Keys) { store = s; break; }
                     bought = new Purchase { Sku = sku, OrderId = "standin." + (++orderCount), DeveloperPayload = developerPayload ?? "", AppstoreName = store };
-                    owned.Add(bought);
                 }
             }
             if (!mapped) OpenIABEventManager.PurchaseFailed(ResultItemUnavailable, "Sku is not mapped: " + sku);
@@ -135,8 +118,6 @@ namespace OnePF
 
         public static void consumeProduct(Purchase purchase)
         {
-            if (purchase == null) { OpenIABEventManager.ConsumeFailed("No purchase given."); return; }
-            lock (gate) owned.RemoveAll(p => p.OrderId == purchase.OrderId && p.Sku == purchase.Sku);
             OpenIABEventManager.ConsumeSucceeded(purchase);
         }
     }

@@ -1,7 +1,5 @@
 // Plain stand-in for the SimpleJSON library, which can't be had here: a small node tree
 // (JSONNode / JSONArray / JSONClass / leaf JSONData) whose parsing is handed to System.Text.Json.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -9,17 +7,15 @@ using System.Text.Json;
 
 namespace SimpleJSON
 {
-    public abstract class JSONNode : IEnumerable<JSONNode>
+    public abstract class JSONNode
     {
         /// <summary>A missing key or index reads as this kind of empty leaf.</summary>
         protected static JSONNode Missing() { return new JSONData(""); }
 
-        public virtual JSONNode this[string key] { get { return Missing(); } set { } }
-        public virtual JSONNode this[int index] { get { return Missing(); } set { } }
-        public virtual string Value { get { return ""; } set { } }
+        public virtual JSONNode this[string key] { get { return Missing(); } }
+        public virtual JSONNode this[int index] { get { return Missing(); } }
+        public virtual string Value { get { return ""; } }
         public virtual int Count { get { return 0; } }
-        public virtual void Add(JSONNode item) { }
-        public virtual void Add(string key, JSONNode item) { }
         protected virtual IEnumerable<JSONNode> Children { get { yield break; } }
 
         public int AsInt
@@ -31,11 +27,7 @@ namespace SimpleJSON
                 return TryDouble(out d) && d >= int.MinValue && d <= int.MaxValue ? (int)d : 0;
             }
         }
-        public float AsFloat { get { double d; return TryDouble(out d) ? (float)d : 0f; } }
-        public double AsDouble { get { double d; return TryDouble(out d) ? d : 0.0; } }
-        public bool AsBool { get { bool b; return bool.TryParse(Value, out b) && b; } }
         public JSONArray AsArray { get { return this as JSONArray; } }
-        public JSONClass AsObject { get { return this as JSONClass; } }
 
         private bool TryDouble(out double d)
         {
@@ -43,7 +35,6 @@ namespace SimpleJSON
         }
 
         public IEnumerator<JSONNode> GetEnumerator() { return Children.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
         public override string ToString() { var sb = new StringBuilder(); Write(sb); return sb.ToString(); }
         internal abstract void Write(StringBuilder sb);
@@ -85,7 +76,7 @@ namespace SimpleJSON
         public JSONData(string value) { text = value ?? ""; }
         internal static JSONData Raw(string value) { return new JSONData(value) { Quoted = false }; }
 
-        public override string Value { get { return text; } set { text = value ?? ""; Quoted = true; } }
+        public override string Value { get { return text; } }
 
         internal override void Write(StringBuilder sb)
         {
@@ -98,18 +89,9 @@ namespace SimpleJSON
     {
         private readonly List<JSONNode> items = new List<JSONNode>();
 
-        public override JSONNode this[int index]
-        {
-            get { return index >= 0 && index < items.Count ? items[index] : Missing(); }
-            set
-            {
-                if (index >= 0 && index < items.Count) items[index] = value ?? JSONData.Raw("");
-                else items.Add(value ?? JSONData.Raw(""));
-            }
-        }
+        public override JSONNode this[int index] { get { return index >= 0 && index < items.Count ? items[index] : Missing(); } }
         public override int Count { get { return items.Count; } }
-        public override void Add(JSONNode item) { items.Add(item ?? JSONData.Raw("")); }
-        public override void Add(string key, JSONNode item) { Add(item); }
+        public void Add(JSONNode item) { items.Add(item ?? JSONData.Raw("")); }
         protected override IEnumerable<JSONNode> Children { get { return items; } }
 
         internal override void Write(StringBuilder sb)
@@ -125,26 +107,11 @@ namespace SimpleJSON
     {
         private readonly OrderedDictionary<string, JSONNode> items = new OrderedDictionary<string, JSONNode>();
 
-        public override JSONNode this[string key]
-        {
-            get { JSONNode n; return key != null && items.TryGetValue(key, out n) ? n : Missing(); }
-            set { Add(key, value); }
-        }
-        public override JSONNode this[int index]
-        {
-            get { return index >= 0 && index < items.Count ? items.GetAt(index).Value : Missing(); }
-            set { if (index >= 0 && index < items.Count) items.SetAt(index, value ?? JSONData.Raw("")); else Add(value); }
-        }
+        public override JSONNode this[string key] { get { JSONNode n; return key != null && items.TryGetValue(key, out n) ? n : Missing(); } }
+        public override JSONNode this[int index] { get { return index >= 0 && index < items.Count ? items.GetAt(index).Value : Missing(); } }
         public override int Count { get { return items.Count; } }
-        /// <summary>Adds under a fresh unique key, as an object has no unnamed slots.</summary>
-        public override void Add(JSONNode item) { Add(Guid.NewGuid().ToString(), item); }
         /// <summary>Adds at the end, or replaces the value in place when the key exists.</summary>
-        public override void Add(string key, JSONNode item)
-        {
-            if (key == null) { Add(item); return; }
-            items[key] = item ?? JSONData.Raw("");
-        }
-        public IEnumerable<string> Keys { get { return items.Keys; } }
+        public void Add(string key, JSONNode item) { items[key] = item ?? JSONData.Raw(""); }
         protected override IEnumerable<JSONNode> Children { get { return items.Values; } }
 
         internal override void Write(StringBuilder sb)

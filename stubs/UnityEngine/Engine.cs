@@ -6,12 +6,11 @@ using System.Linq;
 
 namespace UnityEngine;
 
-public enum LogType { Error, Assert, Warning, Log, Exception }
+public enum LogType { Error, Log, Exception }
 
 public static class Debug
 {
 	public static void Log(object message) => Write(LogType.Log, message, "");
-	public static void LogWarning(object message) => Write(LogType.Warning, message, "");
 	public static void LogError(object message) => Write(LogType.Error, message, Environment.StackTrace);
 	public static void LogException(Exception exception) =>
 		Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
@@ -24,11 +23,7 @@ public static class Debug
 	}
 }
 
-public enum SystemLanguage
-{
-	Arabic, Chinese, Czech, Danish, Dutch, English, Finnish, French, German, Greek, Hungarian, Indonesian, Italian,
-	Japanese, Korean, Norwegian, Polish, Portuguese, Russian, Spanish, Swedish, Thai, Turkish, Vietnamese, Unknown
-}
+public enum SystemLanguage { English }
 
 public static class Application
 {
@@ -36,9 +31,8 @@ public static class Application
 	public static event LogCallback logMessageReceived;
 	internal static void Raise(string c, string s, LogType t) => logMessageReceived?.Invoke(c, s, t);
 
-	// Settable here so a host can try other languages; Unity reads it from the device.
-	public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-	public static bool isPlaying => true;
+	// Unity reads it from the device.
+	public static SystemLanguage systemLanguage => SystemLanguage.English;
 	public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
 }
 
@@ -52,7 +46,6 @@ public static class Gizmos
 	public static Color color { get; set; } = Color.white;
 	public static void DrawLine(Vector3 from, Vector3 to) { }
 	public static void DrawWireSphere(Vector3 center, float radius) { }
-	public static void DrawSphere(Vector3 center, float radius) { }
 	public static void DrawWireCube(Vector3 center, Vector3 size) { }
 }
 
@@ -66,10 +59,7 @@ public static class PlayerPrefs
 	public static void SetInt(string key, int value) => prefs[key] = value;
 	public static void SetFloat(string key, float value) => prefs[key] = value;
 	public static void SetString(string key, string value) => prefs[key] = value ?? "";
-	public static bool HasKey(string key) => prefs.ContainsKey(key);
-	public static void DeleteKey(string key) => prefs.Remove(key);
 	public static void DeleteAll() => prefs.Clear();
-	public static void Save() { }
 }
 
 public static class Random
@@ -87,9 +77,6 @@ public static class Resources
 {
 	internal static readonly Dictionary<string, Object> cache = new();
 	static GameObject holder;
-
-	public static T Load<T>(string path) where T : Object => Load(path) as T;
-	public static Object Load(string path, Type systemTypeInstance) => systemTypeInstance.IsInstanceOfType(Load(path)) ? Load(path) : null;
 
 	public static Object Load(string path)
 	{
@@ -119,20 +106,12 @@ public static class Resources
 	}
 }
 
-public enum KeyCode
-{
-	None = 0, Return = 13, Escape = 27, Space = 32,
-	Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-	A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-	UpArrow = 273, DownArrow, RightArrow, LeftArrow
-}
+public enum KeyCode { Space = 32 }
 
 public static class Input
 {
 	internal static HashSet<KeyCode> pendingUp = new(), up = new();
 	public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-	public static bool GetKeyDown(KeyCode key) => false;
-	public static bool GetKey(KeyCode key) => false;
 
 	internal static void NextFrame()
 	{

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events;
 
 public delegate void UnityAction();
-public delegate void UnityAction<T0>(T0 arg0);
-public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 // Runtime listeners only; Invoke calls a snapshot, so listeners may change during a call.
@@ -14,35 +12,17 @@ public abstract class UnityEventBase
 {
 	readonly List<Delegate> calls = new();
 	protected void Add(Delegate d) { if (d != null) calls.Add(d); }
-	protected void Remove(Delegate d) => calls.Remove(d);
-	public void RemoveAllListeners() => calls.Clear();
 	protected Delegate[] Calls => calls.ToArray();
 }
 
 public class UnityEvent : UnityEventBase
 {
 	public void AddListener(UnityAction call) => Add(call);
-	public void RemoveListener(UnityAction call) => Remove(call);
 	public void Invoke() { foreach (UnityAction a in Calls) a(); }
-}
-
-public class UnityEvent<T0> : UnityEventBase
-{
-	public void AddListener(UnityAction<T0> call) => Add(call);
-	public void RemoveListener(UnityAction<T0> call) => Remove(call);
-	public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
-}
-
-public class UnityEvent<T0, T1> : UnityEventBase
-{
-	public void AddListener(UnityAction<T0, T1> call) => Add(call);
-	public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-	public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) a(arg0, arg1); }
 }
 
 public class UnityEvent<T0, T1, T2> : UnityEventBase
 {
 	public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-	public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
 	public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> a in Calls) a(arg0, arg1, arg2); }
 }

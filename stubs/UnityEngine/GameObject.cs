@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine;
 
@@ -14,11 +13,8 @@ public sealed class GameObject : Object
 	readonly Transform tr;
 
 	public string tag { get; set; } = "Untagged";
-	public int layer { get; set; }
 
-	public GameObject() : this("New Game Object") { }
 	public GameObject(string name) : this(name, true) { }
-	public GameObject(string name, params Type[] components) : this(name, true) { foreach (Type t in components) AddComponent(t); }
 
 	internal GameObject(string name, bool active)
 	{
@@ -74,7 +70,6 @@ public sealed class GameObject : Object
 
 	public Component AddComponent(Type componentType)
 	{
-		if (componentType == typeof(Transform)) return tr;
 		foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			foreach (Type q in r.types)
 				if (q != null && GetComponent(q) == null) AddComponent(q);
@@ -97,16 +92,16 @@ public sealed class GameObject : Object
 	public Component GetComponent(Type type) => comps.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 	public T[] GetComponents<T>() => comps.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-	public T GetComponentInChildren<T>(bool includeInactive = false) => Collect(new List<T>(), includeInactive, true).FirstOrDefault();
-	public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect(new List<T>(), includeInactive, false).ToArray();
+	public T GetComponentInChildren<T>() => Collect(new List<T>(), true).FirstOrDefault();
+	public T[] GetComponentsInChildren<T>() => Collect(new List<T>(), false).ToArray();
 
-	List<T> Collect<T>(List<T> list, bool inactive, bool first)
+	List<T> Collect<T>(List<T> list, bool first)
 	{
-		if (!inactive && !activeInHierarchy) return list;
+		if (!activeInHierarchy) return list;
 		foreach (Component c in comps)
 			if (!c.destroyed && c is T x) { list.Add(x); if (first) return list; }
 		foreach (Transform ch in tr.kids)
-			if (ch.gameObject.Collect(list, inactive, first).Count > 0 && first) break;
+			if (ch.gameObject.Collect(list, first).Count > 0 && first) break;
 		return list;
 	}
 
@@ -122,13 +117,13 @@ public sealed class GameObject : Object
 	}
 
 	// Calls the named method (private ones too, most-derived first) on every script here.
-	public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+	public void SendMessage(string methodName, object value = null)
 	{
 		if (!activeInHierarchy) return;
 		bool got = false;
 		foreach (Component c in comps.ToArray())
 			if (c is MonoBehaviour m && !m.destroyed) got |= Host.Call(m, methodName, value, true);
-		if (!got && options == SendMessageOptions.RequireReceiver)
+		if (!got)
 			Debug.LogError("SendMessage " + methodName + " has no receiver!");
 	}
 }
@@ -140,17 +135,14 @@ public class Component : Object
 
 	public GameObject gameObject => go;
 	public Transform transform => go.transform;
-	public string tag { get => go.tag; set => go.tag = value; }
 	public bool CompareTag(string tag) => go.tag == tag;
 
 	public T GetComponent<T>() => go.GetComponent<T>();
-	public Component GetComponent(Type type) => go.GetComponent(type);
 	public T[] GetComponents<T>() => go.GetComponents<T>();
-	public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-	public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+	public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+	public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 	public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
-	public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-		go.SendMessage(methodName, value, options);
+	public void SendMessage(string methodName) => go.SendMessage(methodName);
 
 	internal virtual void Activate() { awoken = true; }
 	internal virtual void Deactivate() { }
@@ -213,35 +205,23 @@ public class MonoBehaviour : Behaviour
 	public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.cur + time));
 	public void CancelInvoke() => Host.invokes.RemoveAll(i => ReferenceEquals(i.mb, this));
 	public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => ReferenceEquals(i.mb, this) && i.name == methodName);
-	public bool IsInvoking(string methodName) => Host.invokes.Exists(i => ReferenceEquals(i.mb, this) && i.name == methodName);
 
-	public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
-
-	public Coroutine StartCoroutine(string methodName, object value = null)
-	{
-		MethodInfo mi = Host.Find(GetType(), methodName);
-		object e = mi?.Invoke(this, mi.GetParameters().Length == 0 ? null : new[] { value });
-		return Begin(e as IEnumerator ?? throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started!"), methodName);
-	}
-
-	Coroutine Begin(IEnumerator routine, string methodName)
+	public Coroutine StartCoroutine(IEnumerator routine)
 	{
 		if (routine == null) throw new NullReferenceException("routine is null");
 		if (!go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started: '" + name + "' is inactive!"); return null; }
-		var c = new Coroutine(this, routine, methodName);
+		var c = new Coroutine(this, routine);
 		Host.routines.Add(c);
 		c.Step();
 		return c;
 	}
 
-	public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-	public void StopCoroutine(IEnumerator routine) => Stop(c => c.root == routine);
-	public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
-	public void StopAllCoroutines() => Stop(c => true);
+	// As in Unity, this stops only coroutines started by name, and none is started that way here.
+	public void StopCoroutine(string methodName) { }
 
-	void Stop(Func<Coroutine, bool> which)
+	public void StopAllCoroutines()
 	{
 		foreach (Coroutine c in Host.routines)
-			if (ReferenceEquals(c.owner, this) && which(c)) c.done = true;
+			if (ReferenceEquals(c.owner, this)) c.done = true;
 	}
 }

@@ -27,7 +27,6 @@ public static class Host
 		Input.NextFrame();
 		Time.frameCount++;
 		Time.unscaled += FrameTime;
-		Time.unscaledDeltaTime = FrameTime;
 		Time.frameDelta = FrameTime * Time.timeScale;
 		double target = Time.frameTime + Time.frameDelta;
 
@@ -129,71 +128,54 @@ public static class Time
 
 	public static float time => (float)cur;
 	public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
-	public static float fixedDeltaTime { get; set; } = 0.02f;
-	public static float fixedTime => (float)fixedT;
+	public static float fixedDeltaTime => 0.02f;
 	public static float timeScale { get; set; } = 1f;
 	public static float unscaledTime => (float)unscaled;
-	public static float unscaledDeltaTime { get; internal set; }
 	public static int frameCount { get; internal set; }
 
 	internal static void Reset()
 	{
 		cur = frameTime = fixedT = unscaled = 0;
-		frameDelta = unscaledDeltaTime = 0;
+		frameDelta = 0;
 		inFixed = false;
 		frameCount = 0;
 		timeScale = 1f;
-		fixedDeltaTime = 0.02f;
 	}
 }
 
-public class YieldInstruction { }
-
-public sealed class WaitForSeconds : YieldInstruction
+public sealed class WaitForSeconds
 {
 	internal readonly float seconds;
 	public WaitForSeconds(float seconds) { this.seconds = seconds; }
 }
 
-public sealed class Coroutine : YieldInstruction
+public sealed class Coroutine
 {
 	internal readonly MonoBehaviour owner;
-	internal readonly IEnumerator root;
-	internal readonly string method;
 	internal bool done;
-	readonly Stack<IEnumerator> stack = new();
+	readonly IEnumerator routine;
 	object wait;
 	double until;
 	int frame;
 
-	internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
+	internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 	{
 		this.owner = owner;
-		root = routine;
-		this.method = method;
-		stack.Push(routine);
+		this.routine = routine;
 	}
 
-	internal bool Ready => frame < Time.frameCount && (wait is WaitForSeconds ? Time.cur >= until - 1e-6
-		: wait is Coroutine c ? c.done : !(wait is WWW w) || w.isDone);
+	internal bool Ready => frame < Time.frameCount && (!(wait is WaitForSeconds) || Time.cur >= until - 1e-6);
 
-	// Advances to the next yield; nested IEnumerators run inside this coroutine.
+	// Advances to the next yield.
 	internal void Step()
 	{
-		while (!done && stack.Count > 0)
-		{
-			IEnumerator e = stack.Peek();
-			bool more;
-			try { more = e.MoveNext(); }
-			catch (Exception ex) { Debug.LogException(ex); done = true; return; }
-			if (!more) { stack.Pop(); continue; }
-			object y = e.Current;
-			if (y is IEnumerator nested) { stack.Push(nested); continue; }
-			wait = y;
-			frame = Time.frameCount;
-			if (y is WaitForSeconds s) until = Time.cur + s.seconds;
-			return;
-		}
-		done = true;
+		if (done) return;
+		bool more;
+		try { more = routine.MoveNext(); }
+		catch (Exception ex) { Debug.LogException(ex); done = true; return; }
+		if (!more) { done = true; return; }
+		wait = routine.Current;
+		frame = Time.frameCount;
+		if (wait is WaitForSeconds s) until = Time.cur + s.seconds;
 	}
 }

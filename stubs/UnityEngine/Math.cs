@@ -10,13 +10,7 @@ public struct Vector2
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero => new Vector2(0, 0);
-	public float magnitude => (float)Math.Sqrt(x * x + y * y);
-	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-	public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-	public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
 }
 
 public struct Vector3
@@ -24,20 +18,11 @@ public struct Vector3
 	public float x, y, z;
 	public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
 
-	public float this[int i]
-	{
-		get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException();
-		set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException(); }
-	}
-
 	public static Vector3 zero => new Vector3(0, 0, 0);
 	public static Vector3 one => new Vector3(1, 1, 1);
 	public static Vector3 up => new Vector3(0, 1, 0);
-	public static Vector3 down => new Vector3(0, -1, 0);
-	public static Vector3 left => new Vector3(-1, 0, 0);
 	public static Vector3 right => new Vector3(1, 0, 0);
 	public static Vector3 forward => new Vector3(0, 0, 1);
-	public static Vector3 back => new Vector3(0, 0, -1);
 
 	public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 	public float sqrMagnitude => x * x + y * y + z * z;
@@ -54,18 +39,10 @@ public struct Vector3
 	public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 	public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-
-	public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-	{
-		Vector3 d = target - current;
-		float m = d.magnitude;
-		return m <= maxDistanceDelta || m == 0 ? target : current + d / m * maxDistanceDelta;
-	}
 
 	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
 }
@@ -122,7 +99,6 @@ public struct Quaternion
 			return new Vector3(Deg(Math.Atan2(-m12, ca)), Deg(gimbal ? Math.Atan2(sa * m01, m00) : Math.Atan2(m02, m22)),
 				Deg(gimbal ? 0 : Math.Atan2(m10, m11)));
 		}
-		set => this = Euler(value);
 	}
 
 	static float Deg(double rad)
@@ -149,52 +125,18 @@ public struct Quaternion
 		return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 	}
 
-	// Yaw and pitch turn forward onto the direction, then a roll about it brings up nearest upwards.
-	public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-	{
-		Vector3 f = forward.normalized;
-		if (f == Vector3.zero) return identity;
-		Quaternion q = Euler((float)-Math.Asin(Math.Clamp(f.y, -1, 1)) * Mathf.Rad2Deg, Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);
-		Vector3 u = q * Vector3.up, want = upwards - f * Vector3.Dot(upwards, f);
-		if (want.sqrMagnitude < 1e-10f) return q;
-		return AngleAxis(Mathf.Atan2(Vector3.Dot(f, Vector3.Cross(u, want)), Vector3.Dot(u, want)) * Mathf.Rad2Deg, f) * q;
-	}
-
-	public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
 }
 
 public static class Mathf
 {
-	public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
+	public const float PI = (float)Math.PI, Rad2Deg = 180f / PI;
 	public static float Abs(float f) => Math.Abs(f);
-	public static int Abs(int v) => Math.Abs(v);
 	public static float Sign(float f) => f >= 0f ? 1f : -1f;
-	public static float Min(float a, float b) => Math.Min(a, b);
-	public static int Min(int a, int b) => Math.Min(a, b);
-	public static float Max(float a, float b) => Math.Max(a, b);
-	public static int Max(int a, int b) => Math.Max(a, b);
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-	public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 	public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-	public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-	public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-	public static float LerpAngle(float a, float b, float t)
-	{
-		float d = Repeat(b - a, 360f);
-		return a + (d > 180f ? d - 360f : d) * Clamp01(t);
-	}
-	public static float MoveTowards(float current, float target, float maxDelta) =>
-		Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 	public static int RoundToInt(float f) => (int)Math.Round(f);
-	public static int FloorToInt(float f) => (int)Math.Floor(f);
-	public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-	public static float Sqrt(float f) => (float)Math.Sqrt(f);
-	public static float Sin(float f) => (float)Math.Sin(f);
-	public static float Cos(float f) => (float)Math.Cos(f);
-	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
 }
 
 public struct Color
@@ -205,8 +147,6 @@ public struct Color
 	public static Color green => new Color(0, 1, 0);
 	public static Color blue => new Color(0, 0, 1);
 	public static Color white => new Color(1, 1, 1);
-	public static Color black => new Color(0, 0, 0);
-	public static Color clear => new Color(0, 0, 0, 0);
 
 	public static Color Lerp(Color x, Color y, float t)
 	{
@@ -214,9 +154,6 @@ public struct Color
 		return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 	}
 
-	public static bool operator ==(Color x, Color y) =>
-		Math.Abs(x.r - y.r) + Math.Abs(x.g - y.g) + Math.Abs(x.b - y.b) + Math.Abs(x.a - y.a) < 1e-5f;
-	public static bool operator !=(Color x, Color y) => !(x == y);
 	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }
 
@@ -225,8 +162,6 @@ public struct Color32
 	public byte r, g, b, a;
 	public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-	public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-	static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 }
 
 public struct Rect

@@ -10,7 +10,7 @@ namespace UnityEngine;
 public class Animator : Behaviour
 {
 	[NonSerialized] string state;
-	public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
+	public void Play(string stateName) => state = stateName;
 	public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
 }
 
@@ -33,7 +33,7 @@ public sealed class AudioClip : Object
 public class AudioSource : Behaviour
 {
 	public AudioClip clip;
-	public float pitch = 1f, volume = 1f;
+	public float pitch = 1f;
 	public bool loop;
 	[NonSerialized] bool playing, looping;
 	[NonSerialized] double end;
@@ -87,73 +87,49 @@ public class Renderer : Component
 		set { mat = value; own = true; }
 	}
 
-	public Material sharedMaterial { get => mat; set { mat = value; own = false; } }
+	public Material sharedMaterial => mat;
 }
 
 public class MeshRenderer : Renderer { }
 
 public class LineRenderer : Renderer
 {
-	public float startWidth = 1f, endWidth = 1f;
 	Vector3[] points = new Vector3[0];
-	public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
+	public int positionCount { set => Array.Resize(ref points, value); }
 
 	public void SetPosition(int index, Vector3 position) => points[index] = position;
 	public Vector3 GetPosition(int index) => points[index];
 }
 
-public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+public enum TextureFormat { RGB24 = 3 }
 
-// No decoding: LoadImage keeps the bytes of a blank placeholder texture.
+// A blank placeholder: nothing is decoded into it.
 public class Texture2D : Object
 {
-	public int width { get; }
-	public int height { get; }
-	public TextureFormat format { get; }
-	internal byte[] data;
-
-	public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-	public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
-	{
-		this.width = width;
-		this.height = height;
-		format = textureFormat;
-	}
-
-	public bool LoadImage(byte[] data)
-	{
-		this.data = data;
-		return data != null && data.Length > 0;
-	}
+	public Texture2D(int width, int height) { }
+	public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { }
 }
 
 public class Sprite : Object
 {
-	public Texture2D texture { get; private set; }
 	public Rect rect { get; private set; }
-	public Vector2 pivot { get; private set; }
 
-	public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-		new Sprite { texture = texture, rect = rect, pivot = pivot };
+	public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
 }
 
 public class TextAsset : Object
 {
 	readonly byte[] data;
-	public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 	internal TextAsset(byte[] bytes) { data = bytes; }
 	public string text => Encoding.UTF8.GetString(data);
-	public byte[] bytes => data;
-	public override string ToString() => text;
 }
 
 // Synchronous: file:// reads the file; http(s) may only reach this machine.
-public class WWW : IDisposable
+public class WWW
 {
 	static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 	public string error { get; }
 	public byte[] bytes { get; } = new byte[0];
-	public bool isDone => true;
 	public string text => Encoding.UTF8.GetString(bytes);
 
 	public WWW(string url)
@@ -175,6 +151,6 @@ public class WWW : IDisposable
 		catch (Exception e) { error = e.Message; }
 	}
 
-	public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
-	public void Dispose() { }
+	// No decoding: the texture stays blank.
+	public void LoadImageIntoTexture(Texture2D texture) { }
 }

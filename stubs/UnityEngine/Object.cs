@@ -8,9 +8,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine;
 
-public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-public enum Space { World, Self }
-
 [AttributeUsage(AttributeTargets.Field)]
 public sealed class SerializeField : Attribute { }
 
@@ -34,7 +31,6 @@ public class Object
 		set { if (this is Component c) c.gameObject.name = value; else _name = value; }
 	}
 
-	public int GetInstanceID() => id;
 	public override string ToString() => name + " (" + GetType().FullName + ")";
 	public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 	public override int GetHashCode() => id;
@@ -52,7 +48,6 @@ public class Object
 		else obj.DestroyNow(true);
 	}
 
-	public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Destroy(obj);
 	public static void DontDestroyOnLoad(Object target) { }
 	internal virtual void DestroyNow(bool disable) { destroyed = true; }
 
@@ -60,19 +55,13 @@ public class Object
 	public static Object FindObjectOfType(Type type) => Live(type).FirstOrDefault();
 	public static T[] FindObjectsOfType<T>() where T : Object => Live(typeof(T)).Cast<T>().ToArray();
 
-	static IEnumerable<Object> Live(Type t)
-	{
-		if (t == typeof(GameObject))
-			return Host.gos.Where(g => g.activeInHierarchy);
-		return Host.comps.Where(c => !c.destroyed && t.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
-	}
+	static IEnumerable<Object> Live(Type t) =>
+		Host.comps.Where(c => !c.destroyed && t.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
 
 	public static Object Instantiate(Object original) => Clone(original, null, false, false, default, default);
 	public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, true, false, default, default);
 	public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
 		Clone(original, null, false, true, position, rotation);
-	public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-		Clone(original, parent, true, true, position, rotation);
 	public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 	public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 	public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
@@ -83,14 +72,7 @@ public class Object
 	static Object Clone(Object o, Transform parent, bool useParent, bool pose, Vector3 pos, Quaternion rot)
 	{
 		if (!Alive(o)) throw new ArgumentException("The Object you want to instantiate is null.");
-		GameObject src = o as GameObject ?? (o as Component)?.gameObject;
-		if (src == null)
-		{
-			Object copy = (Object)o.MemberwiseClone();
-			copy.id = ++nextId;
-			copy.name = o.name + "(Clone)";
-			return copy;
-		}
+		GameObject src = o as GameObject ?? ((Component)o).gameObject;
 		var map = new Dictionary<Object, Object>();
 		var pairs = new List<(Component, Component)>();
 		GameObject root = CopyTree(src, null, map, pairs);
@@ -111,7 +93,6 @@ public class Object
 		map[s] = g;
 		map[s.transform] = g.transform;
 		g.tag = s.tag;
-		g.layer = s.layer;
 		g.transform.CopyLocal(s.transform);
 		foreach (Component c in s.comps)
 		{

@@ -6,15 +6,15 @@ using System.Linq;
 
 namespace UnityEngine;
 
-public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
 public static class Physics
 {
 	public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-	public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) =>
+	public static Collider[] OverlapSphere(Vector3 position, float radius) =>
 		Host.comps.OfType<Collider>().Where(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy
-			&& (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
+			&& c.bounds.SqrDistance(position) <= radius * radius).ToArray();
 
 	// One fixed step: new poses are computed for all bodies first, then written parents first.
 	internal static void Step(float dt)
@@ -44,16 +44,13 @@ public class Rigidbody : Component
 	float maxW = 7f;
 
 	public Vector3 angularVelocity { get => w; set => w = Vector3.ClampMagnitude(value, maxW); }
-	public float maxAngularVelocity { get => maxW; set { maxW = value; w = Vector3.ClampMagnitude(w, maxW); } }
+	public float maxAngularVelocity { set { maxW = value; w = Vector3.ClampMagnitude(w, maxW); } }
 	public Vector3 position { get => transform.position; set => transform.position = value; }
-	public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-	public void MovePosition(Vector3 position) => this.position = position;
-	public void MoveRotation(Quaternion rotation) => this.rotation = rotation;
+	public Quaternion rotation => transform.rotation;
 
 	public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => Add(ref acc, ref dv, force, mode);
-	public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 	public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => Add(ref alpha, ref dw, torque, mode);
-	public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
+	public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z));
 
 	// Inertia is taken as the mass for torques.
 	void Add(ref Vector3 rate, ref Vector3 change, Vector3 f, ForceMode mode)
@@ -64,7 +61,6 @@ public class Rigidbody : Component
 			case ForceMode.Force: rate += f / mass; break;
 			case ForceMode.Acceleration: rate += f; break;
 			case ForceMode.Impulse: change += f / mass; break;
-			default: change += f; break;
 		}
 	}
 
@@ -109,22 +105,6 @@ public class BoxCollider : Collider
 	public override Bounds bounds => Box(center, size);
 }
 
-public class SphereCollider : Collider
-{
-	public Vector3 center;
-	public float radius = 0.5f;
-
-	public override Bounds bounds
-	{
-		get
-		{
-			Vector3 s = transform.lossyScale;
-			float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-			return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * r);
-		}
-	}
-}
-
 public struct SoftJointLimitSpring
 {
 	public float spring, damper;
@@ -135,8 +115,8 @@ public struct SoftJointLimitSpring
 public class Joint : Component
 {
 	public Rigidbody connectedBody;
-	public Vector3 anchor, axis = Vector3.right;
-	public bool enableCollision, enablePreprocessing = true;
+	public Vector3 anchor;
+	public bool enablePreprocessing = true;
 	public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
 }
 
@@ -152,8 +132,6 @@ public struct ContactPoint
 {
 	public Vector3 point { get; set; }
 	public Vector3 normal { get; set; }
-	public Collider thisCollider { get; set; }
-	public Collider otherCollider { get; set; }
 }
 
 // Built by the host and delivered with SendMessage("OnCollisionEnter", collision) and the like.

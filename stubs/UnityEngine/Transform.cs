@@ -12,7 +12,7 @@ public class Transform : Component
 
 	public Transform parent { get => p; set => SetParent(value, true); }
 
-	public void SetParent(Transform parent, bool worldPositionStays = true)
+	public void SetParent(Transform parent, bool worldPositionStays)
 	{
 		if (ReferenceEquals(parent, p)) return;
 		for (Transform t = parent; t != null; t = t.p) if (ReferenceEquals(t, this)) return;
@@ -36,14 +36,12 @@ public class Transform : Component
 
 	public int childCount => kids.Count;
 	public Transform GetChild(int index) => kids[index];
-	public int GetSiblingIndex() => p == null ? 0 : p.kids.IndexOf(this);
-	public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-	public void SetSiblingIndex(int index)
+	public void SetAsFirstSibling()
 	{
 		if (p == null) return;
 		p.kids.Remove(this);
-		p.kids.Insert(Mathf.Clamp(index, 0, p.kids.Count), this);
+		p.kids.Insert(0, this);
 	}
 
 	public Transform Find(string n)
@@ -55,8 +53,8 @@ public class Transform : Component
 	}
 
 	public Vector3 localPosition { get => lp; set => lp = value; }
-	public Quaternion localRotation { get => lr; set => lr = value; }
-	public Vector3 localScale { get => ls; set => ls = value; }
+	public Quaternion localRotation { set => lr = value; }
+	public Vector3 localScale { set => ls = value; }
 	public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
 
 	public Vector3 position
@@ -77,14 +75,8 @@ public class Transform : Component
 	public Vector3 right => rotation * Vector3.right;
 	public Vector3 forward => rotation * Vector3.forward;
 
-	public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-	{
-		if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(eulers);
-		else rotation = Quaternion.Euler(eulers) * rotation;
-	}
-
-	public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) =>
-		Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+	public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
+	public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
 	public Vector3 TransformPoint(Vector3 v)
 	{
@@ -97,11 +89,6 @@ public class Transform : Component
 		Vector3 q = p == null ? v : p.InverseTransformPoint(v);
 		return Div(Quaternion.Inverse(lr) * (q - lp), ls);
 	}
-
-	public Vector3 TransformDirection(Vector3 d) => rotation * d;
-	public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-	public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-	public void LookAt(Vector3 worldPosition, Vector3 worldUp) => rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
 
 	static Vector3 Div(Vector3 a, Vector3 b) =>
 		new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
