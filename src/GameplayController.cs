@@ -115,9 +115,10 @@ public class GameplayController : MonoBehaviour
 		foreach (DollPartHolder holder in PlayerDoll.ListHolder)
 		{
 			FixedJoint grip = holder.transform.parent.GetComponent<FixedJoint>();
-			if (grip != null && grip.connectedBody != null && grip.connectedBody.GetComponentInParent<Vehicle>() != null)
+			Vehicle ridden = grip != null && grip.connectedBody != null ? grip.connectedBody.GetComponentInParent<Vehicle>() : null;
+			if (ridden != null)
 			{
-				PlayerDoll.DrivingVehicle = grip.connectedBody.GetComponentInParent<Vehicle>();
+				PlayerDoll.DrivingVehicle = ridden;
 			}
 		}
 		GamingUI.GetInVehicleButton.SetActive(PlayerDoll.DrivingVehicle != null);
