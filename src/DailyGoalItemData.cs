@@ -15,8 +15,8 @@ public class DailyGoalItemData
     public DailyGoalItemData(int id, string stages, string rewards)
     {
         this.id = id;
-        this.stages = ToIntList(stages);
-        this.rewards = ToIntList(rewards);
+        this.stages = GameData.instance.stringToIntList(stages);
+        this.rewards = GameData.instance.stringToIntList(rewards);
     }
 
     public string goal
@@ -90,19 +90,5 @@ public class DailyGoalItemData
     {
         PlayerPrefs.SetInt(((DAILYGOAL)id).ToString(), 0);
         collected = 0;
-    }
-
-    // Same reading as GameData.stringToIntList: "" gives an empty list.
-    private static List<int> ToIntList(string data)
-    {
-        List<int> result = new List<int>();
-        if (!string.IsNullOrEmpty(data))
-        {
-            foreach (string item in data.Split('-'))
-            {
-                result.Add(int.Parse(item));
-            }
-        }
-        return result;
     }
 }
