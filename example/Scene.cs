@@ -33,13 +33,17 @@ public class Scene
 	public DailyGoalPanel DailyGoals;
 	public PurchaseInappHandler Store;
 	public PELSAREXGlobal Promo;
-	public Vehicle Vehicle;
 	public Transform Prefabs;
 	public AudioClip Clip = AudioClip.Create("clip", 44100, 1, 44100, false);
 
 	public Doll Doll
 	{
 		get { return Controller.PlayerDoll; }
+	}
+
+	public Vehicle Vehicle
+	{
+		get { return Controller.PlayerVehicle; }
 	}
 
 	static T Make<T>(string name, Transform parent) where T : Component
@@ -91,8 +95,10 @@ public class Scene
 		s.BuildUI();
 		s.BuildMap();
 		c.DollPrefab = s.BuildDoll();
+		c.VehiclePrefabs = new Vehicle[2];
 		if (withVehicle)
 		{
+			s.Config.LastSelectVehicle = 1;
 			s.BuildVehicle();
 		}
 		s.BuildStore();
@@ -149,6 +155,7 @@ public class Scene
 		Map.CameraObstacleView.position = new Vector3(0, 20, -20);
 		Map.NonVehicleSpawn = Make("NonVehicleSpawn", Map.transform).transform;
 		Map.VehicleSpawn = Make("VehicleSpawn", Map.transform).transform;
+		Map.VehicleSpawn.position = new Vector3(5, 0, 0);
 		Map.Obstacles = new Obstacle[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -254,13 +261,17 @@ public class Scene
 	}
 
 	/// <summary>
-	/// A vehicle whose handle sits under the right hand and whose wheel sits under the left.
+	/// The prefab of vehicle 1, whose handle sits under the posed doll's right hand and whose
+	/// wheel sits under its left.
 	/// </summary>
 	void BuildVehicle()
 	{
-		DollPartHolder[] holders = Controller.DollPrefab.ListHolder;
-		Vehicle = Make<Vehicle>("Vehicle", null);
-		VehiclePart body = Make<Rigidbody>("Body", Vehicle.transform).gameObject.AddComponent<VehiclePart>();
+		Doll posed = UnityEngine.Object.Instantiate(Controller.DollPrefab);
+		posed.LoadPose();
+		DollPartHolder[] holders = posed.ListHolder;
+		Vehicle vehicle = Make<Vehicle>("Vehicle", Prefabs);
+		Controller.VehiclePrefabs[1] = vehicle;
+		VehiclePart body = Make<Rigidbody>("Body", vehicle.transform).gameObject.AddComponent<VehiclePart>();
 		body.CBD.mass = 100;
 		body.CBD.isKinematic = true;
 		body.hitAudio = Audio("HitAudio", body.transform);
@@ -268,11 +279,12 @@ public class Scene
 		handle.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
 		handle.tag = "VehicleCollider";
 		handle.transform.position = holders[0].transform.position;
-		Rigidbody wheel = Make<Rigidbody>("Wheel", Vehicle.transform);
+		Rigidbody wheel = Make<Rigidbody>("Wheel", vehicle.transform);
 		wheel.isKinematic = true;
 		wheel.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
 		wheel.gameObject.AddComponent<VehicleWheel>();
 		wheel.transform.position = holders[1].transform.position;
+		UnityEngine.Object.Destroy(posed.gameObject);
 	}
 
 	void BuildStore()

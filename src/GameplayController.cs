@@ -21,6 +21,12 @@ public class GameplayController : MonoBehaviour
 	public Map CurrentMap;
 	public Doll DollPrefab;
 	public Doll PlayerDoll;
+
+	/// <summary>
+	/// Vehicle prefabs indexed by vehicle id; 0 is on foot.
+	/// </summary>
+	public Vehicle[] VehiclePrefabs;
+	public Vehicle PlayerVehicle;
 	public FollowPlayer FollowPlayer;
 	public PreGameUI PreGameUI;
 	public GamingUI GamingUI;
@@ -93,7 +99,8 @@ public class GameplayController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A fresh doll from the prefab stands in its start pose.
+	/// A fresh copy of the selected vehicle stands at the map's vehicle spawn, and a fresh doll
+	/// from the prefab stands at the matching spawn in the saved pose.
 	/// </summary>
 	private void SpawnDoll()
 	{
@@ -105,7 +112,20 @@ public class GameplayController : MonoBehaviour
 		{
 			Destroy(PlayerDoll.gameObject);
 		}
-		PlayerDoll = Instantiate(DollPrefab);
+		if (PlayerVehicle != null)
+		{
+			Destroy(PlayerVehicle.gameObject);
+			PlayerVehicle = null;
+		}
+		Transform spawn = CurrentMap.NonVehicleSpawn;
+		int vehicle = GameConfig.Instance.LastSelectVehicle;
+		if (vehicle > 0 && vehicle < VehiclePrefabs.Length && VehiclePrefabs[vehicle] != null)
+		{
+			spawn = CurrentMap.VehicleSpawn;
+			PlayerVehicle = Instantiate(VehiclePrefabs[vehicle], spawn.position, spawn.rotation);
+		}
+		PlayerDoll = Instantiate(DollPrefab, spawn.position, spawn.rotation);
+		PlayerDoll.LoadPose();
 	}
 
 	public void StartSimulate(float power)

@@ -122,7 +122,7 @@ public class RunTests : SceneTest
 		Assert.Equal(0, s.Controller.PlayerScore.TotalScore);
 		Assert.Equal(first, told);
 		Assert.True(oldDoll == null);
-		Assert.Equal(new Vector3(0, 1.2f, 0), s.Doll._ChestTransform.position);
+		Assert.Equal(new Vector3(0, 1, 0), s.Doll._ChestTransform.position);
 
 		Host.Run(0.1f);
 		Launch(s, 0.1f);

@@ -27,12 +27,13 @@ public class VehicleCameraTests : SceneTest
 		Assert.True(s.Gaming.GetInVehicleButton.activeSelf);
 		Assert.Equal(GAMEPLAYSTATE.STEERING, s.Controller.SteerState);
 
-		Host.Frame();
 		DollPart head = s.Doll.ListPart[3];
-		Assert.True(head.HoldPose == Vector3.up);
+		Vector3 posed = head.transform.up;
+		Host.Frame();
+		Assert.True(head.HoldPose == posed);
 		head.transform.Rotate(90, 0, 0);
 		Host.Frame();
-		Assert.True(head.HoldPose == Vector3.up);
+		Assert.True(head.HoldPose == posed);
 
 		UICamera.lastEventPosition = Vector2.zero;
 		s.Drag.OnDragStart();
@@ -50,13 +51,37 @@ public class VehicleCameraTests : SceneTest
 		// A push of length 2: the eject impulse is not normalised.
 		s.Doll.PushEnd.localPosition = new Vector3(0, 1.2f, 2);
 		float vz = chest.velocity.z;
-		s.Doll.Eject();
+		s.Gaming.SendMessage("OnClickEject");
 		Assert.False(s.Gaming.GetInVehicleButton.activeSelf);
 		Host.Frame();
 		Assert.True(grip == null);
 		Assert.Equal(vz + 2 * 5000 * 0.75f / 200, chest.velocity.z, 3);
 		Assert.Null(s.Doll.DrivingVehicle);
 		Assert.Equal(GAMEPLAYSTATE.SIMULATING, s.Controller.SteerState);
+	}
+
+	[Fact]
+	public void EachRunSpawnsTheSelectedVehicleFreshAndTheDollAtItsSpawnInTheSavedPose()
+	{
+		Scene s = Play(true);
+		Vector3 spawn = s.Map.VehicleSpawn.position;
+		Assert.True(s.Vehicle.transform.position == spawn);
+		Assert.True(s.Doll.transform.position == spawn);
+		s.Doll.NextPose();
+		Vector3 chest = s.Doll._ChestTransform.position;
+		Vehicle old = s.Vehicle;
+		old.transform.Rotate(0, 30, 0);
+
+		s.Controller.ResetSimulate();
+		Assert.True(old == null);
+		Assert.True(s.Vehicle.transform.rotation == Quaternion.identity);
+		Assert.True(s.Doll._ChestTransform.position == chest);
+
+		s.Config.LastSelectVehicle = 0;
+		s.Map.NonVehicleSpawn.position = new Vector3(-5, 0, 0);
+		s.Controller.ResetSimulate();
+		Assert.True(s.Vehicle == null);
+		Assert.True(s.Doll.transform.position == new Vector3(-5, 0, 0));
 	}
 
 	[Fact]
