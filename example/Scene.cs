@@ -175,8 +175,11 @@ public class Scene
 		Fan fan = Make<Fan>("Fan", hazards);
 		Pedulum pendulum = Make<Pedulum>("Pendulum", hazards);
 		pendulum.tweenRot = pendulum.gameObject.AddComponent<TweenRotation>();
+		pendulum.tweenRot.style = UITweener.Style.PingPong;
 		Piston piston = Make<Piston>("Piston", hazards);
 		piston.tScale = piston.gameObject.AddComponent<TweenScale>();
+		piston.tScale.style = UITweener.Style.PingPong;
+		piston.tScale.to = new Vector3(1, 3, 1);
 		GameObject boxingRoot = Make("Boxing", hazards);
 		Transform arm = Make("Arm", boxingRoot.transform).transform;
 		arm.localPosition = new Vector3(0, 0, -7.5f);

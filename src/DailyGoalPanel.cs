@@ -1,9 +1,8 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Lists the daily goals, one DailyGoalItem row each. The goals start over on a new day.
+/// Lists the daily goals, one DailyGoalItem row each.
 /// </summary>
 public class DailyGoalPanel : MonoBehaviour {
     public DailyGoalItem itemPrefab;
@@ -12,12 +11,6 @@ public class DailyGoalPanel : MonoBehaviour {
 
     void OnEnable()
     {
-        if (GameData.dailyGoalDay.Date != DateTime.Today)
-        {
-            GameData.instance.ResetDailyGoals();
-            GameData.dailyGoalDay = DateTime.Today;
-        }
-
         foreach (DailyGoalItem old in rows)
         {
             // Detached first, so Reposition below no longer counts it.

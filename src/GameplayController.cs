@@ -93,6 +93,12 @@ public class GameplayController : MonoBehaviour
 
 	private void Start()
 	{
+		// The daily goals start over on a new day.
+		if (GameData.dailyGoalDay.Date != DateTime.Today)
+		{
+			GameData.instance.ResetDailyGoals();
+			GameData.dailyGoalDay = DateTime.Today;
+		}
 		CurrentMap.MyFolPlayer = FollowPlayer;
 		SpawnDoll();
 		_GameplayState = GAMEPLAYSTATE.READY;

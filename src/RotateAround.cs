@@ -44,6 +44,7 @@ public class RotateAround : MonoBehaviour {
                 
 				if (FollowCamera.CameraType == CAMERAFOLLOWTYPE.NORMAL) {
 					float tempangle = target.transform.eulerAngles.x;
+					if (tempangle > 180) tempangle -= 360;
 					if (Mathf.Abs (tempangle) > 70) {
                         tempangle = 70 * Mathf.Sign(tempangle);
 					}

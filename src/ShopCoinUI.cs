@@ -10,6 +10,11 @@ public class ShopCoinUI : MonoBehaviour {
     public UIGrid grid;
     private List<ShopCoinItem> rows = new List<ShopCoinItem>();
 
+    void Start()
+    {
+        BindPackFromAPI(GameData.instance.shopCoinData);
+    }
+
     public void BindPackFromAPI(JSONArray packs)
     {
         foreach (ShopCoinItem old in rows)

@@ -177,7 +177,7 @@ public class MapTests : SceneTest
 	}
 
 	[Fact]
-	public void FanPendulumAndPistonStartWithFallbackRandomValues()
+	public void FanSpinsAndPendulumAndPistonPingPongWithFallbackRandomValues()
 	{
 		Scene s = Play();
 		Fan fan = s.Map.GetComponentInChildren<Fan>();
@@ -195,5 +195,20 @@ public class MapTests : SceneTest
 
 		Piston piston = s.Map.GetComponentInChildren<Piston>();
 		Assert.InRange(piston.tScale.duration, 0.5f, 1f);
+
+		// Both play ping-pong: over a whole cycle each reaches both ends.
+		float low = 999, high = -999, shortest = 999, tallest = -999;
+		for (float t = 0; t < 2 * System.Math.Max(pendulum.tweenRot.duration, piston.tScale.duration) + 0.1f; t += Host.FrameTime)
+		{
+			Host.Frame();
+			float z = pendulum.transform.localEulerAngles.z;
+			z = z > 180 ? z - 360 : z;
+			low = System.Math.Min(low, z);
+			high = System.Math.Max(high, z);
+			shortest = System.Math.Min(shortest, piston.transform.localScale.y);
+			tallest = System.Math.Max(tallest, piston.transform.localScale.y);
+		}
+		Assert.True(low < -0.9f * pendulum.angle && high > 0.9f * pendulum.angle);
+		Assert.True(shortest < 1.1f && tallest > 2.9f);
 	}
 }

@@ -97,7 +97,6 @@ public class ProgressTests : SceneTest
 			string.Join("|", g.getStickName(2), g.getVehicleName(9), g.getPropName(10), g.getLevelName(0), g.getLevelName(19)));
 		Assert.Equal("N/A|N/A|N/A|N/A", string.Join("|", g.getStickName(4), g.getVehicleName(10), g.getPropName(11), g.getLevelName(20)));
 
-		Assert.Equal(new DateTime(1995, 12, 18), GameData.dailyGoalDay);
 		GameData.dailyGoalDay = new DateTime(2024, 3, 7);
 		Assert.Equal("7:3:2024", PlayerPrefs.GetString("DailyGoalDay"));
 		Assert.Equal(new DateTime(2024, 3, 7), GameData.dailyGoalDay);
@@ -142,7 +141,6 @@ public class ProgressTests : SceneTest
 	public void DailyGoalRowsShowProgressAndCollectPaysTheStageRewardOnce()
 	{
 		Scene s = Play();
-		GameData.dailyGoalDay = DateTime.Today;
 		DailyGoalItemData done = null;
 		s.GData.OnDailyGoalDone += g => done = g;
 		s.GData.AddDailyGoal(DAILYGOAL.MAKEFLIP, 4);
@@ -169,9 +167,13 @@ public class ProgressTests : SceneTest
 	}
 
 	[Fact]
-	public void GoalStagesCollectInTurnTheSameDayAndANewDayResetsThem()
+	public void ANewDayResetsTheGoalsAtStartAndTheirStagesCollectInTurn()
 	{
+		PlayerPrefs.SetInt("MAKEFLIP", 15);
+		Assert.Equal(new DateTime(1995, 12, 18), GameData.dailyGoalDay);
 		Scene s = Play();
+		Assert.Equal(0, PlayerPrefs.GetInt("MAKEFLIP"));
+		Assert.Equal(DateTime.Today, GameData.dailyGoalDay);
 		GameObject panel = s.DailyGoals.gameObject;
 		panel.SetActive(true);
 		s.GData.AddDailyGoal(DAILYGOAL.MAKEFLIP, 15);
@@ -185,14 +187,6 @@ public class ProgressTests : SceneTest
 		DailyGoalItem row = s.DailyGoals.grid.GetComponentsInChildren<DailyGoalItem>()[1];
 		Assert.Equal("15/30", row.lbAmount.text);
 		Assert.False(row.collectCol.enabled);
-
-		GameData.dailyGoalDay = DateTime.Today.AddDays(-1);
-		panel.SetActive(false);
-		panel.SetActive(true);
-		row = s.DailyGoals.grid.GetComponentsInChildren<DailyGoalItem>()[1];
-		Assert.Equal(0, PlayerPrefs.GetInt("MAKEFLIP"));
-		Assert.Equal("0/5", row.lbAmount.text);
-		Assert.Equal(DateTime.Today, GameData.dailyGoalDay);
 	}
 
 	[Fact]

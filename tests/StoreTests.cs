@@ -143,6 +143,8 @@ public class StoreTests : SceneTest
 	public void CoinRowsAreBoundFromPacksAndAPaidBuyAddsTheRowsCoins()
 	{
 		Scene s = Ready();
+		Assert.Equal(8, s.ShopCoin.grid.transform.childCount);
+		Assert.Equal("3500000|199.99$", Row(s, 7).lbCoin.text + "|" + Row(s, 7).lbPrice.text);
 		s.ShopCoin.BindPackFromAPI(JSON.Parse("[{\"coin\":1,\"price\":0},{\"coin\":2,\"price\":0}]").AsArray);
 		s.ShopCoin.BindPackFromAPI(JSON.Parse("[{\"coin\":35000,\"price\":1},{\"coin\":750000,\"price\":5}]").AsArray);
 		Assert.Equal(2, s.ShopCoin.grid.transform.childCount);
@@ -273,7 +275,7 @@ public class StoreTests : SceneTest
 			s.Promo.callshowmyad();
 			Assert.False(s.Promo.iconlogoqagame.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("iconlogogamebottomcenter"));
 			Assert.False(s.Bundle.panel.activeSelf);
-			Assert.Equal(0, s.ShopCoin.grid.transform.childCount);
+			Assert.Equal(8, s.ShopCoin.grid.transform.childCount);
 			Assert.Equal("-1:-1:-1:0", GameData.bundleItems);
 			Assert.Equal("-1:0", GameData.discountMap);
 			Assert.NotEqual(DateTime.Today, GameData.discountDay);

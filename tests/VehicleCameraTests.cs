@@ -139,6 +139,8 @@ public class VehicleCameraTests : SceneTest
 		s.Drag.OnDragStart();
 		Drag(10, -40);
 		Assert.Equal(10f, rig.eulerAngles.x, 3);
+		Drag(10, 0);
+		Assert.Equal(350f, rig.eulerAngles.x, 3);
 		Drag(10, -180);
 		Assert.Equal(70f, rig.eulerAngles.x, 3);
 		Drag(50, -200);

@@ -5,11 +5,14 @@ using UnityEngine;
 /// <summary>Runs while enabled: each Update moves its factor (0..1) by Time.deltaTime / duration and applies it.</summary>
 public abstract class UITweener : MonoBehaviour
 {
+    public enum Style { Once, Loop, PingPong }
+
+    public Style style = Style.Once;
     public float duration = 1f;
 
     private float factor;
 
-    /// <summary>Starts again from the start, playing forward once.</summary>
+    /// <summary>Starts again from the start, playing forward.</summary>
     public void PlayForward()
     {
         factor = 0f;
@@ -17,12 +20,14 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
+    /// <summary>Once stops at the end, Loop starts over, PingPong runs back and forth.</summary>
     private void Update()
     {
-        float step = duration > 0f ? Time.deltaTime / duration : 1f;
-        factor += step;
-        if (factor >= 1f) { factor = 1f; Apply(1f); enabled = false; return; }
-        Apply(factor);
+        factor += duration > 0f ? Time.deltaTime / duration : 1f;
+        if (style == Style.Once && factor >= 1f) { factor = 1f; enabled = false; }
+        else if (style == Style.Loop) factor %= 1f;
+        else if (style == Style.PingPong) factor %= 2f;
+        Apply(factor > 1f ? 2f - factor : factor);
     }
 
     /// <summary>Writes the value at factor f (0..1) to the target.</summary>

@@ -54,7 +54,7 @@ public class Transform : Component
 
 	public Vector3 localPosition { get => lp; set => lp = value; }
 	public Quaternion localRotation { set => lr = value; }
-	public Vector3 localScale { set => ls = value; }
+	public Vector3 localScale { get => ls; set => ls = value; }
 	public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
 
 	public Vector3 position
