@@ -40,10 +40,11 @@ public class DailyGoalItemData
     /// </summary>
     public int getStage()
     {
+        int progress = target;
         int reached = 0;
         foreach (int stage in stages)
         {
-            if (target >= stage)
+            if (progress >= stage)
                 reached++;
         }
         return reached;
