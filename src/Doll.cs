@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -92,14 +93,16 @@ public class Doll : MonoBehaviour
     {
         get
         {
-            return LastInAirTime;
+            return DistanceTravelled;
         }
 
         private set
         {
-            LastInAirTime = (int)value;
+            DistanceTravelled = value;
         }
     }
+
+    private float DistanceTravelled;
 
     private int LastInAirTime;
 
@@ -562,12 +565,12 @@ public class Doll : MonoBehaviour
     {
         SimpleJSON.JSONClass dollData = new SimpleJSON.JSONClass();
 
-        string pushdata = PushEnd.transform.localPosition.x.ToString() + ":" + PushEnd.transform.localPosition.y + ":" + PushEnd.transform.localPosition.z;
+        string pushdata = PushEnd.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + ":" + PushEnd.transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + ":" + PushEnd.transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
 
         dollData.Add("Arrow", pushdata);
 
-        string positionData = ListPart[0].transform.localPosition.x + ":" + ListPart[0].transform.localPosition.y + ":" +
-            ListPart[0].transform.localPosition.z;
+        string positionData = ListPart[0].transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + ":" + ListPart[0].transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + ":" +
+            ListPart[0].transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
 
         dollData.Add("Position", positionData);
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
+using System.Globalization;
 
 public class DollAnima : MonoBehaviour
 {
@@ -37,13 +38,14 @@ public class DollAnima : MonoBehaviour
     }
 
     /// <summary>
-    /// Expects at least three colon-separated floats. float.Parse throws on anything else.
+    /// Expects at least three colon-separated floats with a point decimal, on any locale. float.Parse
+    /// throws on anything else.
     /// </summary>
     private Vector3 stringtoVector3(string data)
     {
-        float x = float.Parse(data.Split(':')[0]);
-        float y = float.Parse(data.Split(':')[1]);
-        float z = float.Parse(data.Split(':')[2]);
+        float x = float.Parse(data.Split(':')[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(data.Split(':')[1], CultureInfo.InvariantCulture);
+        float z = float.Parse(data.Split(':')[2], CultureInfo.InvariantCulture);
 
         return new Vector3(x, y, z);
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -219,9 +220,9 @@ public class DollPart : GroundDetector
     public override string ToString()
     {
         string firstline = string.Join(":",
-            (transform.localEulerAngles.x + string.Empty),
-            (transform.localEulerAngles.y + string.Empty),
-            (transform.localEulerAngles.z + string.Empty));
+            transform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture),
+            transform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture),
+            transform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 
         // Format --> RotationX, RotationY, RotationZ
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -65,9 +66,9 @@ public class DollPose
 	/// </summary>
 	private Vector3 stringtoVector3(string data)
 	{
-		float x = float.Parse(data.Split(':')[0]);
-		float y = float.Parse(data.Split(':')[1]);
-		float z = float.Parse(data.Split(':')[2]);
+		float x = float.Parse(data.Split(':')[0], CultureInfo.InvariantCulture);
+		float y = float.Parse(data.Split(':')[1], CultureInfo.InvariantCulture);
+		float z = float.Parse(data.Split(':')[2], CultureInfo.InvariantCulture);
 
 		return new Vector3(x, y, z);
 	}

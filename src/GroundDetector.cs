@@ -9,6 +9,8 @@ public class GroundDetector : MonoBehaviour
     [SerializeField]
     private bool is_grounded;
 
+    private int groundContacts;
+
     public List<GroundDetector> LinkedGD;
 
     /// <summary> Alias untuk GetComponent<Rigidbody>() </summary>
@@ -36,10 +38,11 @@ public class GroundDetector : MonoBehaviour
     /// </summary>
     protected virtual void OnCollisionEnter(Collision collision)
     {
-        // This is a single flag, not a contact count. Leaving any Ground collider clears it even
-        // if another still touches.
+        // Ground contacts are counted, so leaving one Ground collider keeps the flag while another
+        // still touches.
         if (collision.gameObject.tag.Equals("Ground"))
         {
+            groundContacts++;
             is_grounded = true;
         }
     }
@@ -48,7 +51,7 @@ public class GroundDetector : MonoBehaviour
     {
         if (collision.gameObject.tag.Equals("Ground"))
         {
-            is_grounded = false;
+            is_grounded = --groundContacts > 0;
         }
     }
 

@@ -210,9 +210,9 @@ public class PELSAREXGlobal : MonoBehaviour
 		{
 			this.isShowing = false;
 			this.isHidden = true;
-			// Stopping by name has no effect here: that coroutine was started from an IEnumerator,
-			// not a string.
-			base.StopCoroutine("RefreshTextureLogoMyAd");
+			// A refresh download still running would cache its image under the ad picked below.
+			if (this.refreshLogoRoutine != null)
+				base.StopCoroutine(this.refreshLogoRoutine);
 			this.iconlogoqagame.GetComponent<Animator>().Play("iconlogoqagameide");
 			this.callsetupmyad();
 		}
@@ -262,7 +262,7 @@ public class PELSAREXGlobal : MonoBehaviour
 			// is picked.
 			if (this.ads[this.currentAdIndex].sprite == null)
 			{
-				base.StartCoroutine(this.RefreshTextureLogoMyAd(this.ads[this.currentAdIndex].linkImage, this.iconlogoqagame.GetComponent<UI2DSprite>()));
+				this.refreshLogoRoutine = base.StartCoroutine(this.RefreshTextureLogoMyAd(this.ads[this.currentAdIndex].linkImage, this.iconlogoqagame.GetComponent<UI2DSprite>()));
 				return;
 			}
 			base.StartCoroutine(this.RefreshMyAd());
@@ -306,6 +306,12 @@ public class PELSAREXGlobal : MonoBehaviour
 			// The sprite reuses the rect of the current sprite, so a downloaded image larger than
 			// that rect is cropped to it.
 			Sprite sprite2 = Sprite.Create(texture2D, sprite.sprite2D.rect, new Vector2(0.5f, 0.5f));
+			// The image this ad cached on an earlier pick is replaced, so it is released.
+			if (this.ads[this.currentAdIndex].sprite != null)
+			{
+				UnityEngine.Object.Destroy(this.ads[this.currentAdIndex].sprite.texture);
+				UnityEngine.Object.Destroy(this.ads[this.currentAdIndex].sprite);
+			}
 			this.ads[this.currentAdIndex].sprite = sprite2;
 			sprite.sprite2D = sprite2;
 			this.iconlogoqagame.GetComponent<UIButton>().normalSprite2D = sprite2;
@@ -374,6 +380,8 @@ public class PELSAREXGlobal : MonoBehaviour
 	private bool isShowing;
 
 	private bool isHidden;
+
+	private Coroutine refreshLogoRoutine;
 
 	private static PELSAREXGlobal instance;
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
+using System.Globalization;
 
 /// <summary>
 /// Releasing Space logs the doll's pose as JSON. It uses the same keys and "x:y:z" format as
@@ -22,11 +23,11 @@ public class PoseGenerator : MonoBehaviour
     {
         JSONClass dollData = new JSONClass();
 
-        string pushdata = Doll.PushEnd.transform.localPosition.x.ToString() + ":" + Doll.PushEnd.transform.localPosition.y + ":" + Doll.PushEnd.transform.localPosition.z;
+        string pushdata = Doll.PushEnd.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + ":" + Doll.PushEnd.transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + ":" + Doll.PushEnd.transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
         dollData.Add("Arrow", pushdata);
 
-        string positionData = Doll.ListPart[0].transform.localPosition.x + ":" + Doll.ListPart[0].transform.localPosition.y + ":" +
-          Doll.ListPart[0].transform.localPosition.z;
+        string positionData = Doll.ListPart[0].transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + ":" + Doll.ListPart[0].transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + ":" +
+          Doll.ListPart[0].transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
 
         dollData.Add("Position", positionData);
 

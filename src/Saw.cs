@@ -111,6 +111,10 @@ public class Saw : Prop {
 
 	void Damage(Collision other, bool allow,bool isDuration)
 	{
+		// Force, damage and goals land once per hit interval, not on every contact frame.
+		if (!isDuration)
+			return;
+
 		// The force is the contact normal turned a quarter turn in the XY plane. It is scaled by
 		// HitScore and signed by the spin direction.
 		vForce = new Vector3 (other.contacts[0].normal.y, -other.contacts[0].normal.x);
@@ -129,7 +133,6 @@ public class Saw : Prop {
 		// Damage is the limb minimum plus impact speed. With previousSawY at 1, MinDamage 10 and
 		// speed 20 give 30.
 		p.Damage ((int)(p.GDoll.MinDamage + other.relativeVelocity.magnitude*previousSawY), true);
-		// Goal counters rise on every call, including each stay frame.
 		GameplayController.instance.AddGoal (1, GOALTYPE.SAW);
 
 		GameData.instance.AddDailyGoal (DAILYGOAL.HITSAW, 1);

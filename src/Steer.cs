@@ -36,7 +36,7 @@ public class Steer : MonoBehaviour {
 
         for (int i = 1; i < ListWayPoint.Length; i++)
         {
-            if (ListWayPoint[i] == null)
+            if (ListWayPoint[i] == null || ListWayPoint[i - 1] == null)
                 continue;
             Gizmos.DrawLine(ListWayPoint[i - 1].position, ListWayPoint[i].position);
         }

@@ -86,6 +86,15 @@ public class MapTests : SceneTest
 		Host.Frame();
 		Assert.True(part.CBD.angularVelocity.z < spin);
 
+		// Staying in contact hits again only once the 0.15 s interval has passed.
+		for (int i = 0; i < 7; i++)
+			saw.gameObject.SendMessage("OnCollisionStay", Hit(part.gameObject, Vector3.zero, part.transform.position, Vector3.right));
+		Assert.Equal(30, s.Controller.PlayerScore.DamageScore);
+		Assert.Equal(1, s.Controller.RunGoals[(int)GOALTYPE.SAW]);
+		saw.gameObject.SendMessage("OnCollisionStay", Hit(part.gameObject, Vector3.zero, part.transform.position, Vector3.right));
+		Assert.Equal(2, s.Controller.RunGoals[(int)GOALTYPE.SAW]);
+		Assert.Equal(2, PlayerPrefs.GetInt("HITSAW"));
+
 		saw.gameObject.SendMessage("OnCollisionExit", Hit(part.gameObject, Vector3.zero, part.transform.position, Vector3.right));
 		// Off the even frame steps, as real frame times are, the active clip's time runs out below zero.
 		Time.timeScale = 0.9f;

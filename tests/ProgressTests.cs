@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -12,12 +13,18 @@ public class ProgressTests : SceneTest
 	static Vector3 V(string xyz)
 	{
 		string[] a = xyz.Split(':');
-		return new Vector3(float.Parse(a[0]), float.Parse(a[1]), float.Parse(a[2]));
+		return new Vector3(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture),
+			float.Parse(a[2], CultureInfo.InvariantCulture));
 	}
 
 	[Fact]
 	public void LoadPosePlaysTheSavedPoseAndPoseGeneratorLogsItReadableBack()
 	{
+		// On a locale with a decimal comma, pose data still reads and writes with a point.
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
 		Scene s = Play();
 		Doll d = s.Doll;
 		s.Config.LastSelectVehicle = 1;

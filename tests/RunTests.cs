@@ -104,6 +104,22 @@ public class RunTests : SceneTest
 	}
 
 	[Fact]
+	public void APartLeavingOneOfTwoGroundCollidersStaysGrounded()
+	{
+		Scene s = Play();
+		DollPart chest = s.Doll._ChestPart;
+		GameObject ramp = new GameObject("Ramp");
+		ramp.tag = "Ground";
+		ramp.AddComponent<BoxCollider>();
+		chest.gameObject.SendMessage("OnCollisionEnter", Hit(s.Ground, Vector3.zero, chest.transform.position, Vector3.up));
+		chest.gameObject.SendMessage("OnCollisionEnter", Hit(ramp, Vector3.zero, chest.transform.position, Vector3.up));
+		chest.gameObject.SendMessage("OnCollisionExit", Hit(ramp, Vector3.zero, chest.transform.position, Vector3.up));
+		Assert.True(chest.CheckGrounded(null));
+		chest.gameObject.SendMessage("OnCollisionExit", Hit(s.Ground, Vector3.zero, chest.transform.position, Vector3.up));
+		Assert.False(chest.CheckGrounded(null));
+	}
+
+	[Fact]
 	public void RunEndsAtRestSavesTheBestAndResetKeepsAHigherBest()
 	{
 		Scene s = Play();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,7 @@ public abstract class SceneTest : IDisposable
 {
 	protected readonly List<string> Logs = new List<string>();
 	readonly List<string> errors = new List<string>();
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected SceneTest()
 	{
@@ -75,6 +77,7 @@ public abstract class SceneTest : IDisposable
 	{
 		Application.logMessageReceived -= OnLog;
 		Host.Clear();
+		CultureInfo.CurrentCulture = culture;
 		Assert.Empty(errors);
 	}
 }

@@ -113,8 +113,9 @@ public class Texture2D : Object
 public class Sprite : Object
 {
 	public Rect rect { get; private set; }
+	public Texture2D texture { get; private set; }
 
-	public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
+	public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect, texture = texture };
 }
 
 public class TextAsset : Object
