@@ -216,8 +216,6 @@ public class MonoBehaviour : Behaviour
 		return c;
 	}
 
-	// As in Unity, this stops only coroutines started by name, and none is started that way here.
-	public void StopCoroutine(string methodName) { }
 	public void StopCoroutine(Coroutine routine) => routine.done = true;
 
 	public void StopAllCoroutines()
