@@ -168,7 +168,7 @@ public class PELSAREXGlobal : MonoBehaviour
 			this.adId = int.Parse(jsonnode["idad"].Value);
 			for (int i = 0; i < jsonnode["jdiad"].Count; i++)
 			{
-				this.ads.Add(new jdiad(jsonnode["jdiad"][i]["linkimage"].Value, jsonnode["jdiad"][i]["linkdownload"].Value, jsonnode["jdiad"][i]["namegame"].Value, jsonnode["jdiad"][i]["promotext"].Value));
+				this.ads.Add(new PromoAd(jsonnode["jdiad"][i]["linkimage"].Value, jsonnode["jdiad"][i]["linkdownload"].Value, jsonnode["jdiad"][i]["namegame"].Value, jsonnode["jdiad"][i]["promotext"].Value));
 			}
 			GlobalVariable.ADMOB_BANNER = jsonnode["admob"]["banner"].Value;
 			GlobalVariable.ADMOB_INTERSTIAL = jsonnode["admob"]["interads"].Value;
@@ -367,7 +367,7 @@ public class PELSAREXGlobal : MonoBehaviour
 
 	public string url_ads;
 
-	private List<jdiad> ads = new List<jdiad>();
+	private List<PromoAd> ads = new List<PromoAd>();
 
 	private int adId;
 

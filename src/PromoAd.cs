@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// One entry of the promo feed. The sprite is filled in lazily after the image is first downloaded.
 /// </summary>
-public class jdiad
+public class PromoAd
 {
-	public jdiad(string linkImage, string linkDownload, string nameGame, string promoText)
+	public PromoAd(string linkImage, string linkDownload, string nameGame, string promoText)
 	{
 		this.linkImage = linkImage;
 		this.linkDownload = linkDownload;
