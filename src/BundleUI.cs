@@ -22,7 +22,7 @@ public class BundleUI : MonoBehaviour {
     private int myvehicle;
     private int timeout = 300;
     public GameObject Buttonsale;
-    private float laspshow=-1;
+    private float lastShow=-1;
 
     
     public void Show(int percent,int map,int costume,int vehicle,bool force)
@@ -35,9 +35,9 @@ public class BundleUI : MonoBehaviour {
             {
                 return;
             }
-            if(laspshow>-1)
+            if(lastShow>-1)
             {
-                float diff = Time.time-laspshow;
+                float diff = Time.time-lastShow;
                 if(diff<timeout)
                 {
                     return;
@@ -46,7 +46,7 @@ public class BundleUI : MonoBehaviour {
         }
         
         Buttonsale.SetActive(true);
-        laspshow = Time.time;
+        lastShow = Time.time;
         mymap = map;
         mycostume = costume;
         myvehicle = vehicle;

@@ -44,7 +44,7 @@ public class Doll : MonoBehaviour
     public int PartDamperForce;
     public int PartBreakForce;
 
-    private GameplayController gps;
+    private GameplayController gameplay;
 
     public DollPart _ChestPart
     {
@@ -184,7 +184,7 @@ public class Doll : MonoBehaviour
         ListTearedPart = new List<string>();
         ListHoldVehicleJoint = new List<FixedJoint>();
 
-        gps = GameplayController.Instance;
+        gameplay = GameplayController.Instance;
         _GroundedPart = true;
 
         AllowDamage = false;
@@ -208,10 +208,10 @@ public class Doll : MonoBehaviour
 
         // A chest speed under 5 counts as coming to rest.
         if (ListPart[0].CBD.velocity.magnitude < 5)
-        { gps.EndMove(); }
+        { gameplay.EndMove(); }
         else
         {
-            gps.StartMove();
+            gameplay.StartMove();
         }
 
     }
@@ -230,11 +230,11 @@ public class Doll : MonoBehaviour
         }
 
         // The previous grounded state lets the step that leaves the ground be detected.
-        bool preGG = _GroundedPart;
+        bool wasGrounded = _GroundedPart;
 
         _GroundedPart = ListPart[0].CheckGrounded(null);
 
-        if (preGG && !_GroundedPart)
+        if (wasGrounded && !_GroundedPart)
         {
             // On takeoff the air tick timer and the tick counter restart from zero.
             InAirTimer = Time.time;
@@ -509,13 +509,13 @@ public class Doll : MonoBehaviour
     /// A part name is recorded once, but every call still scores. Score is value * 75 * (4 + torn
     /// count). With value 1, the first tear gives 375 and the second 450.
     /// </summary>
-    public void DollPartOnTear(DollPart DP, float _MinHitMagnitude)
+    public void DollPartOnTear(DollPart DP, float _PartScoreValue)
     {
         if (!ListTearedPart.Contains(DP.name))
         { ListTearedPart.Add(DP.name); }
 
         // Get Score -- Clean Break
-        float ScoreCounter = _MinHitMagnitude * 75 * (4 + ListTearedPart.Count);
+        float ScoreCounter = _PartScoreValue * 75 * (4 + ListTearedPart.Count);
         GameplayController.Instance.AddScore((int)ScoreCounter, SCORETYPE.TEAR, DP.transform);
     }
 

@@ -25,9 +25,9 @@ public class DollAnima : MonoBehaviour
     /// Sets the chest's local position from "Position". Then it sets each part's local Euler angles
     /// from the entry keyed by its partName.
     /// </summary>
-    public void PlayAnimation(int anim, int pose)
+    public void PlayAnimation(int vehicle, int pose)
     {
-        JSONNode jn = GameData.instance.GetPoseData(anim, pose);
+        JSONNode jn = GameData.instance.GetPoseData(vehicle, pose);
         doll.ListPart[0].transform.localPosition = stringtoVector3(jn["Position"].Value.ToString());
 
         for (int i = 0; i < doll.ListPart.Length; i++)

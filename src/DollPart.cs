@@ -229,14 +229,14 @@ public class DollPart : GroundDetector
         return firstline;
     }
 
-    public void DollPartOnHit(DollPart DP, int CollisionDamage, float _MinHitMagnitude)
+    public void DollPartOnHit(DollPart DP, int CollisionDamage, float _PartScoreValue)
     {
         if (!GDoll.AllowDamage)
         { return; }
 
         // Damage is truncated after scaling by the part value. It must exceed MinDamage, damage
         // must be allowed, and the game must be simulating.
-        int damage = (int)(CollisionDamage * _MinHitMagnitude);
+        int damage = (int)(CollisionDamage * _PartScoreValue);
 
         if (damage > GDoll.MinDamage && GameplayController.Instance._GameplayState == GAMEPLAYSTATE.SIMULATING)
         {

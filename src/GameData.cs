@@ -324,8 +324,8 @@ public class GameData : MonoBehaviour
 		// Looks for a resource named after the system language, e.g. "langFrench". If none exists
 		// it falls back to the English pack, which is itself null when "langEnglish" is absent.
 		if (usingLangPack == null) {
-			string http_resmessage = "lang" + Application.systemLanguage.ToString();
-			TextAsset textAsset = Resources.Load(http_resmessage) as TextAsset;
+			string langResource = "lang" + Application.systemLanguage.ToString();
+			TextAsset textAsset = Resources.Load(langResource) as TextAsset;
 			if (textAsset != null) {
 				usingLangPack = JSON.Parse(textAsset.text);
 			} else {
@@ -443,9 +443,9 @@ public class GameData : MonoBehaviour
 	/// <summary>
 	/// The sum of three separate lookups. Any id that is not found adds 0.
 	/// </summary>
-	public int GetTotalPrice(int mapId, int blockManType, int vehicleId)
+	public int GetTotalPrice(int mapId, int characterId, int vehicleId)
 	{
-		return this.GetMapPrice(mapId) + this.GetCharacterPrice(blockManType) + this.GetVehiclePrice(vehicleId);
+		return this.GetMapPrice(mapId) + this.GetCharacterPrice(characterId) + this.GetVehiclePrice(vehicleId);
 	}
 
 	/// <summary>

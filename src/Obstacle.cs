@@ -11,8 +11,8 @@ public class Obstacle : MonoBehaviour {
     private void Awake()
     {
         // Adds an instance of the Resources asset "point" as a child at unit scale.
-        GameObject ppoiint = (GameObject)Instantiate(Resources.Load("point") as GameObject, transform);
-        ppoiint.transform.localScale = Vector3.one;
+        GameObject point = (GameObject)Instantiate(Resources.Load("point") as GameObject, transform);
+        point.transform.localScale = Vector3.one;
     }
 
     public void SetActive(bool value)
