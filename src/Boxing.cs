@@ -30,8 +30,6 @@ public class Boxing : MonoBehaviour {
         DollPart p = f.gameObject.GetComponent<DollPart>();
         if(p != null && allowHit)
         {
-            Vector3 hitpoint = (f.contacts[0].point - p.CBD.position).normalized;
-
             allowHit = false;
             p.CBD.AddForce(transform.right * -1 * hitPower, ForceMode.Impulse);
 

@@ -53,8 +53,7 @@ public class BundleUI : MonoBehaviour {
         if (map!=-1)
         {
             listGameobjects[0].SetActive(true);
-            UISprite spMap = listSprites[0];
-            spMap.spriteName = "level" + map;
+            listSprites[0].spriteName = "level" + map;
         }
         else
         {
@@ -64,8 +63,7 @@ public class BundleUI : MonoBehaviour {
         if (costume != -1)
         {
             listGameobjects[1].SetActive(true);
-            UISprite spCostume = listSprites[1];
-            spCostume.spriteName = "char" + costume;
+            listSprites[1].spriteName = "char" + costume;
         }
         else
         {
@@ -74,8 +72,7 @@ public class BundleUI : MonoBehaviour {
         if (vehicle != -1)
         {
             listGameobjects[2].SetActive(true);
-            UISprite spVehicle = listSprites[2];
-            spVehicle.spriteName = "v" + vehicle;
+            listSprites[2].spriteName = "v" + vehicle;
         }
         else
         {

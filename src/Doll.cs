@@ -143,7 +143,6 @@ public class Doll : MonoBehaviour
         }
     }
 
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private bool GroundedPart;
 
     public bool _GroundedPart
@@ -268,7 +267,7 @@ public class Doll : MonoBehaviour
             // seconds carry over to the next flight.
             if (HoldAirTimer >= 1)
             {
-                GameData.instance.AddDailyGoal(DAILYGOAL.HOLDAIR, 1); ;
+                GameData.instance.AddDailyGoal(DAILYGOAL.HOLDAIR, 1);
                 HoldAirTimer = 0;
             }
         }
@@ -301,9 +300,7 @@ public class Doll : MonoBehaviour
 
         int toPoseCondition = 0;
 
-        bool _driving = CheckJoiningHolder();
-
-        if (_driving)
+        if (CheckJoiningHolder())
         { toPoseCondition = 2; }
         else if (_GroundedPart)
         { toPoseCondition = 0; }

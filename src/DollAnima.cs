@@ -28,12 +28,11 @@ public class DollAnima : MonoBehaviour
     public void PlayAnimation(int vehicle, int pose)
     {
         JSONNode jn = GameData.instance.GetPoseData(vehicle, pose);
-        doll.ListPart[0].transform.localPosition = stringtoVector3(jn["Position"].Value.ToString());
+        doll.ListPart[0].transform.localPosition = stringtoVector3(jn["Position"].Value);
 
         for (int i = 0; i < doll.ListPart.Length; i++)
         {
-            Vector3 d = stringtoVector3(jn[doll.ListPart[i].partName].Value);
-            doll.ListPart[i].transform.localEulerAngles = d;
+            doll.ListPart[i].transform.localEulerAngles = stringtoVector3(jn[doll.ListPart[i].partName].Value);
         }
     }
 

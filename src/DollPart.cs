@@ -18,7 +18,6 @@ public class DollPart : GroundDetector
     public Vector3 HoldPose = Vector3.zero;
     private float HoldForce = 1;
 
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private CharacterJoint m_Joint;
 
     public CharacterJoint _Joint
@@ -219,14 +218,11 @@ public class DollPart : GroundDetector
 
     public override string ToString()
     {
-        string firstline = string.Join(":",
+        // Format --> RotationX, RotationY, RotationZ
+        return string.Join(":",
             transform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture),
             transform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture),
             transform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
-
-        // Format --> RotationX, RotationY, RotationZ
-
-        return firstline;
     }
 
     public void DollPartOnHit(DollPart DP, int CollisionDamage, float _PartScoreValue)
@@ -281,9 +277,7 @@ public class DollPart : GroundDetector
 
     public void BindToCurrent()
     {
-        Vector3 holdpos = _CurrentVector;
-
-        SetHold(holdpos, 1f);
+        SetHold(_CurrentVector, 1f);
     }
 
     public void SetHold(Vector3 _hp, float _hf = 1f)

@@ -58,7 +58,7 @@ public class DollPose
 	{
 		// Only Vehicle and Arrow are read. Every other field stays Vector3.zero.
 		Vehicle = pData["Vehicle"].AsInt;
-		Arrow = stringtoVector3(pData["Arrow"].Value.ToString());
+		Arrow = stringtoVector3(pData["Arrow"].Value);
 	}
 
 	/// <summary>

@@ -391,7 +391,6 @@ public class GameData : MonoBehaviour
 	public List<string> stringToList(string data)
 	{
 		List<string> result = new List<string>();
-		string[] array = data.Split('-');
 		foreach (string item in data.Split('-')) {
 			result.Add(item);
 		}
@@ -529,11 +528,7 @@ public class GameData : MonoBehaviour
 	{
 		this.dailyGoalData = new List<DailyGoalItemData>();
 		foreach (JSONNode item in jsonArr) {
-			int rid = item ["id"].AsInt;
-			string s = item ["stages"].Value;
-			string r = item ["rewards"].Value;
-			DailyGoalItemData itemData = new DailyGoalItemData(rid, s, r);
-			this.dailyGoalData.Add(itemData);
+			this.dailyGoalData.Add(new DailyGoalItemData(item ["id"].AsInt, item ["stages"].Value, item ["rewards"].Value));
 		}
 	}
 

@@ -13,7 +13,6 @@ public class Map : MonoBehaviour {
 
 	public Transform CinematicView;
 
-	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
 	FollowPlayer followPlayer;
 
 	public Transform OverviewAnchor;

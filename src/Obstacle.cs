@@ -11,7 +11,7 @@ public class Obstacle : MonoBehaviour {
     private void Awake()
     {
         // Adds an instance of the Resources asset "point" as a child at unit scale.
-        GameObject point = (GameObject)Instantiate(Resources.Load("point") as GameObject, transform);
+        GameObject point = Instantiate(Resources.Load("point") as GameObject, transform);
         point.transform.localScale = Vector3.one;
     }
 
@@ -49,8 +49,7 @@ public class Obstacle : MonoBehaviour {
 		if (CurrentPlaceProp != null) {
 			int prop_id = CurrentPlaceProp.PropID;
 			RemoveCurrentProp ();
-			Prop _prop = GameplayController.instance.GetProp (prop_id,transform);
-			PlaceProp (_prop);
+			PlaceProp (GameplayController.instance.GetProp (prop_id,transform));
 		}
 	}
 

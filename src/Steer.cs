@@ -18,7 +18,7 @@ public class Steer : MonoBehaviour {
         {
             if(ListWayPoint[i] != null && ListWayPoint[i-1] != null)
             {
-                LineRenderer newline = ListWayPoint[i].gameObject.AddComponent<LineRenderer>() as LineRenderer;
+                LineRenderer newline = ListWayPoint[i].gameObject.AddComponent<LineRenderer>();
                 newline.positionCount =2;
                 newline.SetPosition(0, ListWayPoint[i - 1].transform.position + Vector3.up * 5);
                 newline.SetPosition(1, ListWayPoint[i].transform.position + Vector3.up * 5);
