@@ -282,7 +282,7 @@ public class Doll : MonoBehaviour
             RotationCounter = 0;
 
             // Flip score rises per flip: 200, 400, 600.
-            GameplayController.Instance.AddScore(Mathf.RoundToInt(200f * (1 + _FlipTotal)), SCORETYPE.FLIP,
+            GameplayController.Instance.AddScore(Mathf.RoundToInt(SCORE_PER_FLIP * (1 + _FlipTotal)), SCORETYPE.FLIP,
                  _ChestTransform);
 
             _FlipTotal++;
