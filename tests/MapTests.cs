@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: the obstacle phase with props, and the hazards acting on the doll.
+/// The obstacle phase with props, and the hazards acting on the doll.
 /// </summary>
 public class MapTests : SceneTest
 {

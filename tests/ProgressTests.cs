@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: poses, progress and catalogue, daily goals, settings.
+/// Poses, progress and catalogue, daily goals, settings.
 /// </summary>
 public class ProgressTests : SceneTest
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: launch, flight scoring, hits, end and reset, sound.
+/// Launch, flight scoring, hits, end and reset, sound.
 /// </summary>
 public class RunTests : SceneTest
 {

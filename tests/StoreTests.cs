@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: bundle sale, coin packs, remote config sales, promo banner.
+/// Bundle sale, coin packs, remote config sales, promo banner.
 /// </summary>
 public class StoreTests : SceneTest
 {

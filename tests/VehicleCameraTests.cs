@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: riding, steering and leaving a vehicle; camera drag, follow, inspect tour and steer route.
+/// Riding, steering and leaving a vehicle; camera drag, follow, inspect tour and steer route.
 /// </summary>
 public class VehicleCameraTests : SceneTest
 {
