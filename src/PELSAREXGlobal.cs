@@ -293,7 +293,7 @@ public class PELSAREXGlobal : MonoBehaviour
 		yield break;
 	}
 
-	private IEnumerator GetTextureLogoMyAd(string url, UI2DSprite sprite)
+	private IEnumerator GetTextureLogoMyAd(string url, UI2DSprite uiSprite)
 	{
 		WWW www = new WWW(url);
 		yield return www;
@@ -305,16 +305,16 @@ public class PELSAREXGlobal : MonoBehaviour
 		{
 			// The sprite reuses the rect of the current sprite, so a downloaded image larger than
 			// that rect is cropped to it.
-			Sprite sprite2 = Sprite.Create(texture2D, sprite.sprite2D.rect, new Vector2(0.5f, 0.5f));
+			Sprite sprite = Sprite.Create(texture2D, uiSprite.sprite2D.rect, new Vector2(0.5f, 0.5f));
 			// The image this ad cached on an earlier pick is replaced, so it is released.
 			if (this.ads[this.currentAdIndex].sprite != null)
 			{
 				UnityEngine.Object.Destroy(this.ads[this.currentAdIndex].sprite.texture);
 				UnityEngine.Object.Destroy(this.ads[this.currentAdIndex].sprite);
 			}
-			this.ads[this.currentAdIndex].sprite = sprite2;
-			sprite.sprite2D = sprite2;
-			this.iconlogoqagame.GetComponent<UIButton>().normalSprite2D = sprite2;
+			this.ads[this.currentAdIndex].sprite = sprite;
+			uiSprite.sprite2D = sprite;
+			this.iconlogoqagame.GetComponent<UIButton>().normalSprite2D = sprite;
 			this.iconlogoqagame.transform.GetChild(0).GetComponent<UILabel>().text = this.ads[this.currentAdIndex].nameGame;
 			this.iconlogoqagame.transform.GetChild(1).GetComponent<UILabel>().text = this.ads[this.currentAdIndex].promoText;
 			this.isAdReady = true;
