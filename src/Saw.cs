@@ -111,8 +111,8 @@ public class Saw : Prop {
 
 	void Damage(Collision other, bool allow,bool isDuration)
 	{
-		// Force, damage and goals land once per hit interval, not on every contact frame.
-		if (!isDuration)
+		// An entering hit always lands; a part that stays in contact hits again once per interval.
+		if (!allow && !isDuration)
 			return;
 
 		// The force is the contact normal turned a quarter turn in the XY plane. It is scaled by

@@ -94,6 +94,11 @@ public class MapTests : SceneTest
 		saw.gameObject.SendMessage("OnCollisionStay", Hit(part.gameObject, Vector3.zero, part.transform.position, Vector3.right));
 		Assert.Equal(2, s.Controller.RunGoals[(int)GOALTYPE.SAW]);
 		Assert.Equal(2, PlayerPrefs.GetInt("HITSAW"));
+		// A new contact inside the interval still lands.
+		int damage = s.Controller.PlayerScore.DamageScore;
+		saw.gameObject.SendMessage("OnCollisionEnter", Hit(part.gameObject, new Vector3(0, 0, 10), part.transform.position, Vector3.right));
+		Assert.Equal(damage + 30, s.Controller.PlayerScore.DamageScore);
+		Assert.Equal(3, s.Controller.RunGoals[(int)GOALTYPE.SAW]);
 
 		saw.gameObject.SendMessage("OnCollisionExit", Hit(part.gameObject, Vector3.zero, part.transform.position, Vector3.right));
 		// Off the even frame steps, as real frame times are, the active clip's time runs out below zero.
